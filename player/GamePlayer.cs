@@ -1,0 +1,125 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using StubEngine;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+// Plays the engine's part: sets the stand-in up, registers the scene table and carries out the
+// typed commands (wait, call, tap, drag, type, show) that stand in for the person at the screen.
+public class GamePlayer
+{
+    readonly StringBuilder _Out = new StringBuilder();
+
+    public GamePlayer(string saveFolder)
+    {
+        Host.Reset();
+        Host.PersistentDataPath = saveFolder ?? Path.Combine(Path.GetTempPath(), "game-save");
+        Directory.CreateDirectory(Host.PersistentDataPath);
+        Host.LogHandler = line => _Out.AppendLine(line);
+        SceneTable.RegisterAll();
+    }
+
+    public void Start(string scene)
+    {
+        Host.Start(scene);
+    }
+
+    /// <summary>Carries out one typed command and returns what it printed (and what the game logged).</summary>
+    public string Execute(string line)
+    {
+        string[] words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+        try
+        {
+            if (words.Length == 0) { }
+            else if (words[0] == "wait") Host.Run(Number(words[1]));
+            else if (words[0] == "call") Call(words[1], words.Skip(2).ToArray());
+            else if (words[0] == "tap") Input(() => Host.Tap(Number(words[1]), Number(words[2])));
+            else if (words[0] == "drag") Input(() => Host.Drag(Number(words[1]), Number(words[2]), Number(words[3]), Number(words[4])));
+            else if (words[0] == "type") Type(words[1], line.Trim().Split(new[] { ' ' }, 3).ElementAtOrDefault(2) ?? "");
+            else if (words[0] == "show") Show();
+            else _Out.AppendLine("unknown command: " + words[0]);
+        }
+        catch (Exception e)
+        {
+            _Out.AppendLine("error: " + (e is TargetInvocationException && e.InnerException != null ? e.InnerException : e).Message);
+        }
+        string result = _Out.ToString();
+        _Out.Clear();
+        return result;
+    }
+
+    static float Number(string s)
+    {
+        return float.Parse(s, CultureInfo.InvariantCulture);
+    }
+
+    static void Input(Action deliver)
+    {
+        deliver();
+        Host.Frame();
+    }
+
+    /// <summary>`call Type.Method args` or `call Type[2].Method args`: as the button wired to it would.</summary>
+    void Call(string target, string[] args)
+    {
+        int dot = target.LastIndexOf('.');
+        object component = Find(target.Substring(0, dot));
+        string name = target.Substring(dot + 1);
+        MethodInfo method = component.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
+            .First(m => m.Name == name && m.GetParameters().Length == args.Length);
+        object[] values = method.GetParameters()
+            .Select((p, i) => p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, args[i]) : Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture))
+            .ToArray();
+        method.Invoke(component, values);
+        Host.Frame();
+    }
+
+    /// <summary>`type Type.field TEXT`: types into the input field that the component holds.</summary>
+    void Type(string target, string text)
+    {
+        int dot = target.LastIndexOf('.');
+        object component = Find(target.Substring(0, dot));
+        FieldInfo field = null;
+        for (System.Type t = component.GetType(); field == null && t != null; t = t.BaseType)
+            field = t.GetField(target.Substring(dot + 1), BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly);
+        ((InputField)field.GetValue(component)).text = text;
+    }
+
+    /// <summary>The active component of the named type, `Name` or `Name[index]`.</summary>
+    static Component Find(string spec)
+    {
+        int index = 0, bracket = spec.IndexOf('[');
+        if (bracket >= 0)
+        {
+            index = int.Parse(spec.Substring(bracket + 1, spec.IndexOf(']') - bracket - 1));
+            spec = spec.Substring(0, bracket);
+        }
+        List<Component> found = Host.FindAll<Component>().Where(c => c.GetType().Name == spec).ToList();
+        if (index >= found.Count) throw new InvalidOperationException("no active " + spec + (index > 0 ? "[" + index + "]" : ""));
+        return found[index];
+    }
+
+    /// <summary>The active dialogs and screens, and the texts on them.</summary>
+    void Show()
+    {
+        foreach (MonoBehaviour window in Host.FindAll<MonoBehaviour>().Where(IsWindow))
+        {
+            _Out.AppendLine(window.GetType().Name);
+            foreach (TMP_Text text in window.GetComponentsInChildren<TMP_Text>().Where(t => !string.IsNullOrEmpty(t.text)))
+                _Out.AppendLine("  " + text.name + ": " + text.text.Replace("\n", " | "));
+            foreach (InputField input in window.GetComponentsInChildren<InputField>().Where(t => !string.IsNullOrEmpty(t.text)))
+                _Out.AppendLine("  " + input.name + ": [" + input.text + "]");
+        }
+    }
+
+    static bool IsWindow(MonoBehaviour behaviour)
+    {
+        return behaviour is Dialog || behaviour is WebServicesTestScreen;
+    }
+}

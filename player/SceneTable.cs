@@ -1,0 +1,9 @@
+using StubEngine;
+
+// The scene table: for each scene that the game loads, the builder that creates its root objects.
+public static class SceneTable
+{
+    public static void RegisterAll()
+    {
+    }
+}
