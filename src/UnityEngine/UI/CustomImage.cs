@@ -262,7 +262,7 @@ namespace UnityEngine.UI
         /// </summary>
         void CreateCollider(int index)
         {
-            var colGo = new GameObject("col_" + index, new Type[] { typeof(RectTransform), typeof(EmptyGraphics) });
+            var colGo = new GameObject("col_" + index, new System.Type[] { typeof(RectTransform), typeof(EmptyGraphics) });
             colGo.transform.SetParent(rectTransform);
 
             var colRect = colGo.GetComponent<RectTransform>();
