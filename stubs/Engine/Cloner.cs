@@ -63,10 +63,12 @@ namespace StubEngine
             return dst;
         }
 
-        // Unity copies what it serialises: for the game's classes, public and [SerializeField] fields.
+        // Unity copies what it serialises: for the game's classes, public and [SerializeField] fields of the
+        // types it can serialise (handlers are carried over too); the engine's own classes keep all their state.
         static bool Serialised(FieldInfo f) =>
             !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly && !f.IsLiteral &&
-            (f.DeclaringType.Assembly == engine || f.IsPublic || f.IsDefined(typeof(SerializeField), false));
+            (f.DeclaringType.Assembly == engine || (f.IsPublic || f.IsDefined(typeof(SerializeField), false))
+                && (JsonUtility.Supported(f.FieldType) || typeof(Delegate).IsAssignableFrom(f.FieldType)));
 
         static void CopyFields(object src, object dst, Dictionary<object, object> map)
         {
@@ -96,7 +98,7 @@ namespace StubEngine
             }
             if (type.IsValueType && type.Assembly != typeof(object).Assembly || type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && type.Assembly != typeof(object).Assembly)
             {
-                var n = type.IsValueType ? v : Activator.CreateInstance(type, true);
+                var n = type.IsValueType ? v : JsonUtility.New(type);
                 if (!type.IsValueType) map[v] = n;
                 for (var t = type; t != null && t != typeof(object); t = t.BaseType)
                     foreach (var f in t.GetFields(Fields))

@@ -96,14 +96,16 @@ namespace StubEngine
 
         internal static void Pause(bool paused)
         {
-            foreach (var b in FindAll<MonoBehaviour>(false)) Runtime.Send(b, "OnApplicationPause", paused);
+            foreach (var b in FindAll<MonoBehaviour>(false))
+                if (b.awoken) Runtime.Send(b, "OnApplicationPause", paused);
         }
 
         internal static void Quit()
         {
             if (QuitRequested) return;
             QuitRequested = true;
-            foreach (var b in FindAll<MonoBehaviour>(false)) Runtime.Send(b, "OnApplicationQuit");
+            foreach (var b in FindAll<MonoBehaviour>(false))
+                if (b.awoken) Runtime.Send(b, "OnApplicationQuit");
             PlayerPrefs.Save();
         }
 

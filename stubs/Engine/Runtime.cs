@@ -83,19 +83,12 @@ namespace StubEngine
                         if (!c.destroyed) yield return c;
         }
 
-        internal static List<T> Collect<T>(GameObject from, bool includeInactive, bool down)
+        internal static List<T> Collect<T>(GameObject from, bool includeInactive)
         {
             var list = new List<T>();
-            if (down)
-            {
-                foreach (var g in from.Subtree())
-                    if (includeInactive || g.activeInHierarchy)
-                        foreach (var c in g.components)
-                            if (c is T t && !c.destroyed) list.Add(t);
-            }
-            else
-                for (var tr = from.transform; tr != null; tr = tr.parent)
-                    foreach (var c in tr.gameObject.components)
+            foreach (var g in from.Subtree())
+                if (includeInactive || g.activeInHierarchy)
+                    foreach (var c in g.components)
                         if (c is T t && !c.destroyed) list.Add(t);
             return list;
         }
@@ -145,10 +138,11 @@ namespace StubEngine
 
         static void ApplyLoads()
         {
-            while (pendingLoads.Count > 0)
+            // A load asked for while these run waits for the next frame.
+            var loads = pendingLoads.ToArray();
+            pendingLoads.Clear();
+            foreach (var (name, additive, op) in loads)
             {
-                var (name, additive, op) = pendingLoads[0];
-                pendingLoads.RemoveAt(0);
                 if (!additive)
                 {
                     foreach (var r in roots.ToArray())

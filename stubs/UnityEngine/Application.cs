@@ -44,20 +44,21 @@ namespace UnityEngine
 
     public static class Time
     {
-        public static float time { get; private set; }
+        static double now;
+        public static float time => (float)now;
         public static float deltaTime => Host.FrameTime;
         public static float unscaledDeltaTime => Host.FrameTime;
         internal static int frameCount;
 
         internal static void Advance()
         {
-            time += Host.FrameTime;
+            now += Host.FrameTime;
             frameCount++;
         }
 
         internal static void Reset()
         {
-            time = 0;
+            now = 0;
             frameCount = 0;
         }
     }

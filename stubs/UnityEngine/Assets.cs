@@ -37,7 +37,7 @@ namespace UnityEngine
         {
             get
             {
-                var size = new Vector3(m_Rect.width, m_Rect.height) / pixelsPerUnit;
+                var size = 1 / pixelsPerUnit * new Vector3(m_Rect.width, m_Rect.height);
                 return new Bounds(new Vector3((0.5f - m_Pivot.x) * size.x, (0.5f - m_Pivot.y) * size.y), size);
             }
         }
@@ -87,7 +87,7 @@ namespace UnityEngine
                 min = new Vector3(Mathf.Min(min.x, v.x), Mathf.Min(min.y, v.y), Mathf.Min(min.z, v.z));
                 max = new Vector3(Mathf.Max(max.x, v.x), Mathf.Max(max.y, v.y), Mathf.Max(max.z, v.z));
             }
-            bounds = new Bounds((min + max) / 2, max - min);
+            bounds = new Bounds(0.5f * (min + max), max - min);
         }
 
         // Each vertex gets the normalised sum of the normals of the triangles that use it.
@@ -102,7 +102,7 @@ namespace UnityEngine
                 n[triangles[i]] += f; n[triangles[i + 1]] += f; n[triangles[i + 2]] += f;
             }
             for (int i = 0; i < n.Length; i++)
-                n[i] = n[i].magnitude > 0 ? n[i] / n[i].magnitude : n[i];
+                n[i] = n[i].magnitude > 0 ? 1 / n[i].magnitude * n[i] : n[i];
             normals = n;
         }
     }

@@ -10,24 +10,26 @@ namespace UnityEngine
 
     public sealed class AudioSource : Behaviour
     {
-        bool paused;
+        bool playing, paused;
+        float oneShotLeft;
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1;
         public float time { get; set; }
-        public bool isPlaying { get; private set; }
+        public bool isPlaying => playing || oneShotLeft > 0;
 
-        public void Play() { time = 0; isPlaying = clip != null; paused = false; }
-        public void Stop() { time = 0; isPlaying = false; paused = false; }
-        public void Pause() { if (isPlaying) { isPlaying = false; paused = true; } }
-        public void UnPause() { if (paused) { isPlaying = true; paused = false; } }
-        // A one-shot does not touch the source's own clip.
-        public void PlayOneShot(AudioClip clip) { }
+        public void Play() { time = 0; playing = clip != null; paused = false; }
+        public void Stop() { time = 0; playing = paused = false; oneShotLeft = 0; }
+        public void Pause() { if (playing) { playing = false; paused = true; } }
+        public void UnPause() { if (paused) { playing = true; paused = false; } }
+        // A one-shot plays beside the source's own clip and leaves it alone.
+        public void PlayOneShot(AudioClip clip) { if (clip != null) oneShotLeft = Mathf.Max(oneShotLeft, clip.length); }
 
         internal override void Tick(float dt)
         {
-            if (!isPlaying) return;
+            oneShotLeft -= dt;
+            if (!playing) return;
             time += dt;
-            if (time >= clip.length) Stop();
+            if (time >= clip.length) { time = 0; playing = false; }
         }
     }
 }

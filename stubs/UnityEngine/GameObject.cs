@@ -70,9 +70,7 @@ namespace UnityEngine
             return null;
         }
 
-        public T GetComponentInChildren<T>() => Runtime.Collect<T>(this, false, true) is var l && l.Count > 0 ? l[0] : default;
-
-        public T[] GetComponentsInChildren<T>() => Runtime.Collect<T>(this, false, true).ToArray();
+        public T[] GetComponentsInChildren<T>() => Runtime.Collect<T>(this, false).ToArray();
 
         internal IEnumerable<GameObject> Subtree()
         {

@@ -49,10 +49,10 @@ namespace UnityEngine
             : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
 
         // The field types Unity serialises; arrays and lists hold no arrays or lists.
-        static bool Supported(Type t, bool element = false)
+        internal static bool Supported(Type t, bool element = false)
         {
             if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
-            if (t.Assembly == engine) return t.IsValueType;
+            if (t.Assembly == engine) return t.IsValueType || t.IsDefined(typeof(SerializableAttribute), false);
             var e = Element(t);
             if (e != null) return !element && Supported(e, true);
             return !t.IsAbstract && !t.IsInterface && t.IsDefined(typeof(SerializableAttribute), false)
@@ -72,7 +72,7 @@ namespace UnityEngine
                         yield return f;
         }
 
-        static object New(Type t) => t.IsValueType || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null
+        internal static object New(Type t) => t.IsValueType || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null
             ? RuntimeHelpers.GetUninitializedObject(t) : Activator.CreateInstance(t, true);
 
         static void WriteObject(Utf8JsonWriter w, object obj, Type t, int depth)

@@ -12,7 +12,6 @@ namespace UnityEngine.Events
     {
         internal List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) => listeners.Add(call);
-        public void RemoveListener(UnityAction call) => listeners.Remove(call);
         public void Invoke()
         {
             foreach (var l in listeners.ToArray()) l();
@@ -24,7 +23,6 @@ namespace UnityEngine.Events
     {
         internal List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) => listeners.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => listeners.Remove(call);
         public void Invoke(T0 arg0)
         {
             foreach (var l in listeners.ToArray()) l(arg0);

@@ -100,7 +100,7 @@ namespace UnityEngine.UI
             var s = overrideSprite;
             if (s == null) return;
             rectTransform.anchorMax = rectTransform.anchorMin;
-            rectTransform.sizeDelta = s.rect.size / pixelsPerUnit;
+            rectTransform.sizeDelta = 1 / pixelsPerUnit * s.rect.size;
             SetVerticesDirty();
         }
     }
