@@ -33,6 +33,8 @@ namespace StubEngine
                              && (ft.Namespace?.StartsWith("UnityEngine") == true || ft.Namespace == "TMPro"))
                     {
                         var child = Child(c, f.Name);
+                        // A scene's control comes with the image it shows.
+                        if (typeof(Selectable).IsAssignableFrom(ft)) child.AddComponent<Image>();
                         if (typeof(Transform).IsAssignableFrom(ft)) f.SetValue(c, child.transform);
                         else f.SetValue(c, child.AddComponent(ft == typeof(TMP_Text) ? typeof(TextMeshProUGUI) : ft == typeof(Graphic) ? typeof(Image) : ft));
                     }

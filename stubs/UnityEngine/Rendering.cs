@@ -81,7 +81,11 @@ namespace UnityEngine
 
     public sealed class Canvas : Behaviour
     {
-        public static void ForceUpdateCanvases() { }
+        // Dirty graphics build their meshes now.
+        public static void ForceUpdateCanvases()
+        {
+            foreach (var g in Host.FindAll<UnityEngine.UI.Graphic>()) g.Tick(0);
+        }
     }
 
     public sealed class CanvasGroup : Behaviour

@@ -9,7 +9,6 @@ namespace UnityEngine
     public static class Resources
     {
         static readonly Dictionary<(string, Type), Object> loaded = new Dictionary<(string, Type), Object>();
-        static readonly string[] textExtensions = { ".json", ".txt", ".xml", ".bytes" };
 
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
 
@@ -18,11 +17,10 @@ namespace UnityEngine
             if (loaded.TryGetValue((path, systemTypeInstance), out var o) && o != null) return o;
             if (systemTypeInstance == typeof(TextAsset) || systemTypeInstance == typeof(Object))
             {
-                foreach (var ext in textExtensions)
-                {
-                    var file = Path.Combine(Host.DataFolder, "Resources", path + ext);
-                    if (File.Exists(file)) { o = new TextAsset(File.ReadAllText(file)); break; }
-                }
+                var file = Path.Combine(Host.DataFolder, "Resources", path);
+                var dir = Path.GetDirectoryName(file);
+                var found = Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(file) + ".*") : new string[0];
+                if (found.Length > 0) o = new TextAsset(File.ReadAllText(found[0]));
             }
             else if (typeof(Object).IsAssignableFrom(systemTypeInstance) && !typeof(Component).IsAssignableFrom(systemTypeInstance) && systemTypeInstance != typeof(GameObject))
                 o = (Object)Activator.CreateInstance(systemTypeInstance, true);

@@ -134,16 +134,8 @@ namespace UnityEngine
             }
         }
 
-        // Stretched anchors add their share of the parent's size, as in Unity.
-        public Rect rect
-        {
-            get
-            {
-                var size = m_SizeDelta;
-                if (m_Parent is RectTransform p) size += Vector2.Scale(m_AnchorMax - m_AnchorMin, p.rect.size);
-                return new Rect(-m_Pivot.x * size.x, -m_Pivot.y * size.y, size.x, size.y);
-            }
-        }
+        // Anchors are taken as one point, so the size is sizeDelta.
+        public Rect rect => new Rect(-m_Pivot.x * m_SizeDelta.x, -m_Pivot.y * m_SizeDelta.y, m_SizeDelta.x, m_SizeDelta.y);
 
         public void GetWorldCorners(Vector3[] corners)
         {

@@ -13,9 +13,8 @@ namespace UnityEngine.UI
         internal Graphic targetGraphic;
         public bool interactable { get; set; } = true;
         public SpriteState spriteState { get; set; }
-        public Image image { get => targetGraphic as Image; set => targetGraphic = value; }
-
-        internal override void Added() => targetGraphic ??= GetComponent<Graphic>();
+        // The target graphic is the object's own one unless set.
+        public Image image { get => (targetGraphic ??= GetComponent<Graphic>()) as Image; set => targetGraphic = value; }
     }
 
     public class Button : Selectable, IPointerClickHandler
