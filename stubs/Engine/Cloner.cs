@@ -24,7 +24,7 @@ namespace StubEngine
                 asset.name = original.name + "(Clone)";
                 return asset;
             }
-            var map = new Dictionary<object, object>();
+            var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             var copy = Shell(go, map);
             copy.name = go.name + "(Clone)";
             foreach (var pair in new List<KeyValuePair<object, object>>(map))

@@ -32,8 +32,6 @@ namespace StubEngine
             return methods[(type, name)] = m;
         }
 
-        internal static bool Has(MonoBehaviour b, string name) => Find(b.GetType(), name) != null;
-
         internal static object Send(MonoBehaviour b, string name, params object[] args)
         {
             var m = Find(b.GetType(), name);
