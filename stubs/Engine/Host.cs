@@ -56,6 +56,7 @@ namespace StubEngine
             Pointer.Reset();
             Time.Reset();
             PlayerPrefs.Reset();
+            Resources.Reset();
             UnityEngine.Random.InitState(0);
             QuitRequested = false;
             OpenedUrls.Clear();

@@ -30,5 +30,7 @@ namespace UnityEngine
         }
 
         public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { done = true };
+
+        internal static void Reset() => loaded.Clear();
     }
 }
