@@ -20,7 +20,9 @@ namespace StubEngine
             for (var t = c.GetType(); t != null && t.Assembly != engine; t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(c) != null) continue;
+                    // A [HideInInspector] field can't be set in a scene, so the code sets it.
+                    if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsDefined(typeof(HideInInspector), false) || f.IsInitOnly
+                        || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(c) != null) continue;
                     var ft = f.FieldType;
                     if (ft == typeof(GameObject)) f.SetValue(c, Child(c, f.Name));
                     else if (Array.IndexOf(assets, ft) >= 0)
