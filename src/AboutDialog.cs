@@ -1,5 +1,4 @@
 using System;
-using GameData;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -119,7 +119,7 @@ public class AnalyticsManager : MonoBehaviour
         // falls to "B".
         Profile.Data.Segment = UnityEngine.Random.value > 0.5f ? "A" : "B";
         // Saved before reporting so the drawn group survives even if a report fails.
-        Profile.Save(firstLaunch: false);
+        Profile.Save(withTime: false);
 
         Dictionary<string, object> parameters = new Dictionary<string, object>
         {

@@ -1,4 +1,3 @@
-using GameData;
 using System;
 using System.Collections;
 using System.Collections.Generic;

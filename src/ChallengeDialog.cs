@@ -1,4 +1,3 @@
-using GameData;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -39,7 +38,7 @@ public class ChallengeDialog : DialogAnimated
     {
         Title.text = Localization.Get(StringName.DailyChallengeTitle);
         //Description. is set manually
-        PlayCaption.text = GameData.Localization.Get(StringName.PlayLocation);
+        PlayCaption.text = Localization.Get(StringName.PlayLocation);
     }
 
     private void OnDestroy()

@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 
 public class CleanupLoader : MonoBehaviour
 {
-	public static void LoadLobby(bool saveLoadProfile, bool showAds = false)
+	public static void LoadLobby(bool saveLoadProfile = false, bool showAds = false)
 	{
 		CleanupLoader.LoadScene(SceneName.Lobby, saveLoadProfile, true, showAds);
 	}

@@ -54,6 +54,8 @@ public class GameDialog : Dialog
     public System.Action TutorialLightEvent;
 
     protected bool _WaitLastMove;
+    // The countdown, tool cooldowns and pause wait while a tutorial step is on screen.
+    bool TutorialMode { get { return TutorialDialog.Instance != null && TutorialDialog.Instance.IsVisible; } }
 
     private void Start()
     {

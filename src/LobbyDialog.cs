@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using UnityEngine.Advertisements;
 using UnityEngine.EventSystems;
 using UnityEngine.Events;
-using ValvaVan;
 
 /// <summary>
 /// Scrollable map lobby with level and challenge buttons, parallax clouds and offers. Back opens an
@@ -146,7 +145,7 @@ public class LobbyDialog : Dialog
 		// The safe tutorial is marked shown before display, so it appears at most once, and only
 		// when no other window is open.
 		if (Profile.Data.TutorialSafe == false &&
-			Profile.Data.Challenges[0].State == ChallengeState.Active &&
+			Profile.Data.Challenges[0].State == ChallengeState.Locked &&
 			Profile.Stars >= DataBase.MetagameConfig.Challenges[0].StarsToUnlock &&
 			HasOnTopWindows() == false)
 		{

@@ -60,7 +60,7 @@ public class Profile
         if (StarsChangedEvent != null) StarsChangedEvent(old, val, contentType, contentID);
     }
 
-    public static void ChangeCoins(int amount, string contentType, string contentID)
+    public static void ChangeCoins(int amount, string contentType = null, string contentID = null)
     {
         if (amount == 0) return;
 
@@ -151,7 +151,7 @@ public class Profile
         }
     }
 
-    public static void GiveGameResource(JourneyResourceName resourceName, int amount, string contentType, string contentID = null)
+    public static void GiveGameResource(JourneyResourceName resourceName, int amount, string contentType = null, string contentID = null)
     {
         // Resource names without a case here are silently ignored.
         switch (resourceName)

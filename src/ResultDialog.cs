@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using GameData;
 using TMPro;
 using UnityEngine.UI;
 
@@ -277,7 +276,7 @@ public class ResultDialog : Dialog
         switch (_State)
         {
             case State.Time:
-                Sound.Play(GameData.SoundName.Score);
+                Sound.Play(SoundName.Score);
                 ScorePanel.gameObject.SetActive(true);
 
                 ScoreCaption.text = Localization.Get(StringName.HogTime);
@@ -287,7 +286,7 @@ public class ResultDialog : Dialog
                 //StateTime
                 break;
             case State.Score:
-                Sound.Play(GameData.SoundName.Score);
+                Sound.Play(SoundName.Score);
 
                 ScoreCaption.text = Localization.Get(StringName.HogItemScore);
                 ScoreValue.text = Utils.ScoreToString(_GameDialog.Score);
@@ -297,7 +296,7 @@ public class ResultDialog : Dialog
                 //StateScore
                 break;
             case State.ScoreBonus:
-                Sound.Play(GameData.SoundName.Score);
+                Sound.Play(SoundName.Score);
 
                 ScoreCaption.text = Localization.Get(StringName.HogScoreBonus);
                 ScoreValue.text = Utils.ScoreToString(_GameDialog.TimeBonus);
@@ -307,7 +306,7 @@ public class ResultDialog : Dialog
                 //StateScoreBonus
                 break;
             case State.ScoreTotal:
-                Sound.Play(GameData.SoundName.Score);
+                Sound.Play(SoundName.Score);
 
                 ScoreCaption.text = Localization.Get(StringName.HogScore);
                 ScoreValue.text = Utils.ScoreToString(_GameDialog.TotalScore);
@@ -319,7 +318,7 @@ public class ResultDialog : Dialog
             case State.Star1:
                 if (_Stars.Contains(0))
                 {
-                    Sound.Play(GameData.SoundName.GiveStar);
+                    Sound.Play(SoundName.GiveStar);
                     StarsAnim[0].gameObject.SetActive(true);
                     StarsAnim[0].Play();
                 }
@@ -334,7 +333,7 @@ public class ResultDialog : Dialog
             case State.Star2:
                 if (_Stars.Contains(1))
                 {
-                    Sound.Play(GameData.SoundName.GiveStar);
+                    Sound.Play(SoundName.GiveStar);
                     StarsAnim[1].gameObject.SetActive(true);
                     StarsAnim[1].Play();
                 }
@@ -347,7 +346,7 @@ public class ResultDialog : Dialog
             case State.Star3:
                 if (_Stars.Contains(2))
                 {
-                    Sound.Play(GameData.SoundName.GiveStar);
+                    Sound.Play(SoundName.GiveStar);
                     StarsAnim[2].gameObject.SetActive(true);
                     StarsAnim[2].Play();
                 }
@@ -358,7 +357,7 @@ public class ResultDialog : Dialog
                 //StateStar3
                 break;
             case State.Coins:
-                Sound.Play(GameData.SoundName.CoinsBuy);
+                Sound.Play(SoundName.CoinsBuy);
                 CoinsPanel.gameObject.SetActive(true);
                 CoinsPanel.Play();
 
@@ -394,7 +393,7 @@ public class ResultDialog : Dialog
             OnOK();
             return;
         }
-        Sound.Play(GameData.SoundName.Click);
+        Sound.Play(SoundName.Click);
 
         _State = State.End;
 
@@ -421,7 +420,7 @@ public class ResultDialog : Dialog
 
     public void OnOK()
     {
-        Sound.Play(GameData.SoundName.Click);
+        Sound.Play(SoundName.Click);
 
         Close();
     }
@@ -474,7 +473,7 @@ public class ResultDialog : Dialog
 
     public void OnAd()
     {
-        Sound.Play(GameData.SoundName.Click);
+        Sound.Play(SoundName.Click);
 
         if (AdsManager.Instance.IsRewardedVideoReady())
         {

@@ -11,8 +11,8 @@ public class Sound : MonoBehaviour
 		Instance = this;
 		_Source = GetComponent<AudioSource>();
 
-		if (Clips.Length != (int)SoundName.MAX) {
-			Debug.LogError("Wrong clip count: " + (int)SoundName.MAX);
+		if (Clips.Length != (int)SoundName.Count) {
+			Debug.LogError("Wrong clip count: " + (int)SoundName.Count);
 		}
 	}
 

@@ -75,7 +75,7 @@ public class WorldController : MonoBehaviour, IPointerUpHandler, IPointerDownHan
 
     float _LocationAspect = 1.6f;
 
-    public void Initialize(bool flashlight, HogWorld world, bool doubleScreen)
+    public void Initialize(bool flashlight, HogWorld world, bool doubleScreen = true)
     {
         // With zoom on, the second slot holds the second finger of a pinch.
         int maxPointers = HogRules.UseZoom ? 2 : 1;

@@ -1,0 +1,33 @@
+using UnityEngine;
+
+/// <summary>
+/// One-time hint over the lobby that the first challenge's safe can now be opened with stars.
+/// </summary>
+public class Tutorial_Safe : Dialog
+{
+	private static Tutorial_Safe _Instance;
+
+	public static Tutorial_Safe Instance
+	{
+		get { return _Instance; }
+	}
+
+	protected override void Awake()
+	{
+		base.Awake();
+		_Instance = this;
+
+		Hide();
+	}
+
+	private void OnDestroy()
+	{
+		_Instance = null;
+	}
+
+	public void OnClose()
+	{
+		Sound.Play(SoundName.Click);
+		Hide();
+	}
+}

@@ -1,0 +1,33 @@
+using UnityEngine;
+
+/// <summary>
+/// Offers the VIP subscription to a player who has none.
+/// </summary>
+public class VipSubscriptionDialog : Dialog
+{
+	private static VipSubscriptionDialog _Instance;
+
+	public static VipSubscriptionDialog Instance
+	{
+		get { return _Instance; }
+	}
+
+	protected override void Awake()
+	{
+		base.Awake();
+		_Instance = this;
+
+		Hide();
+	}
+
+	private void OnDestroy()
+	{
+		_Instance = null;
+	}
+
+	public void OnClose()
+	{
+		Sound.Play(SoundName.Click);
+		Hide();
+	}
+}
