@@ -5,5 +5,6 @@ public static class SceneTable
 {
     public static void RegisterAll()
     {
+        Host.RegisterScene("WebServicesTest", WebServicesTestScene.Build);
     }
 }
