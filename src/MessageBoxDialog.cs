@@ -61,7 +61,7 @@ public class MessageBoxDialog : Dialog
 
 	/// <summary>
 	/// fontSize 0 keeps the message's own size; keepOpen leaves the box up after an answer, for a
-	/// callback that hides it itself; cancelText replaces the cancel caption "No".
+	/// callback that hides it itself.
 	/// </summary>
 	public void Show(string title, string buttonText, string message, Action<bool> callback = null,
 		bool showClose = false, Sprite icon = null, bool videoIcon = false, int fontSize = 0,
@@ -82,7 +82,7 @@ public class MessageBoxDialog : Dialog
 		VideoIcon.SetActive(videoIcon);
 		Button.SetActive(!hideButton);
 		CancelButton.SetActive(showCancel);
-		CancelCaption.text = cancelText != null ? cancelText : Localization.Get(StringName.No);
+		CancelCaption.text = cancelText;
 	}
 
 	/// <summary>
