@@ -4,7 +4,8 @@ using UnityEngine;
 /// <summary>
 /// Base of every dialog: it shows by activating its GameObject and hides by deactivating it, so a
 /// hidden dialog gets no Update. Each visible dialog hears the back key and answers it with
-/// CloseDialog; an override that must not close under another window checks for it itself.
+/// CloseDialog, which does nothing unless the dialog says what back does; an override that must
+/// not act under another window checks for it itself.
 /// </summary>
 public class Dialog : MonoBehaviour
 {
@@ -60,7 +61,6 @@ public class Dialog : MonoBehaviour
 	/// </summary>
 	protected virtual void CloseDialog()
 	{
-		Hide();
 	}
 
 	#endregion

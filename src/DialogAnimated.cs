@@ -26,11 +26,6 @@ public class DialogAnimated : Dialog
 
 	#region Protected Methods
 
-	protected override void CloseDialog()
-	{
-		Close();
-	}
-
 	protected virtual void ForwardEndedHandler()
 	{
 		Anim.ForwardEndedEvent = null;

@@ -31,6 +31,11 @@ public class LootboxPanel : Dialog
 
 	public void OnClose()
 	{
+		CloseDialog();
+	}
+
+	protected override void CloseDialog()
+	{
 		Sound.Play(SoundName.Click);
 		Hide();
 	}

@@ -27,6 +27,11 @@ public class OptionsDialog : Dialog
 
 	public void OnClose()
 	{
+		CloseDialog();
+	}
+
+	protected override void CloseDialog()
+	{
 		Sound.Play(SoundName.Click);
 		Hide();
 	}

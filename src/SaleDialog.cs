@@ -27,6 +27,11 @@ public class SaleDialog : Dialog
 
 	public void OnClose()
 	{
+		CloseDialog();
+	}
+
+	protected override void CloseDialog()
+	{
 		Sound.Play(SoundName.Click);
 		Hide();
 	}

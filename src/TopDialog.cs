@@ -139,15 +139,4 @@ public class TopDialog : Dialog
 	}
 
 	#endregion
-
-	#region Protected Methods
-
-	/// <summary>
-	/// The bar stays on the back key; its open panels close themselves.
-	/// </summary>
-	protected override void CloseDialog()
-	{
-	}
-
-	#endregion
 }

@@ -39,6 +39,11 @@ public class UpgradeDialog : Dialog
 
 	public void OnClose()
 	{
+		CloseDialog();
+	}
+
+	protected override void CloseDialog()
+	{
 		Sound.Play(SoundName.Click);
 		Hide();
 	}

@@ -42,4 +42,15 @@ public class VipDetectiveCaseDialog : Dialog
 
 		Hide();
 	}
+
+	public void OnClose()
+	{
+		CloseDialog();
+	}
+
+	protected override void CloseDialog()
+	{
+		Sound.Play(SoundName.Click);
+		Hide();
+	}
 }

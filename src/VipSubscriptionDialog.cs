@@ -27,6 +27,11 @@ public class VipSubscriptionDialog : Dialog
 
 	public void OnClose()
 	{
+		CloseDialog();
+	}
+
+	protected override void CloseDialog()
+	{
 		Sound.Play(SoundName.Click);
 		Hide();
 	}
