@@ -26,10 +26,9 @@ static class WebServicesTestScene
         new GameObject("UserDataTestScreen").AddComponent<UserDataTestScreen>();
         new GameObject("LobbyTestScreen").AddComponent<LobbyTestScreen>();
         new GameObject("ShopTestScreen").AddComponent<ShopTestScreen>();
-        var statistic = new GameObject("StatisticTestScreen");
-        statistic.AddComponent<StatisticTestScreen>();
+        var statistic = new GameObject("StatisticTestScreen").AddComponent<StatisticTestScreen>();
         // The leaderboard ranges that the statistic service knows.
-        statistic.GetComponentInChildren<Dropdown>().options = new List<Dropdown.OptionData>
+        statistic.GetComponentsInChildren<Dropdown>()[0].options = new List<Dropdown.OptionData>
         {
             new Dropdown.OptionData("ALL"), new Dropdown.OptionData("WEEK"), new Dropdown.OptionData("DAY"),
         };
