@@ -131,6 +131,7 @@ public class BillingManager : MonoBehaviour, IStoreListener
         // A receipt that the shop service refuses is reported as a cheat.
         if (!valid)
         {
+            Debug.LogWarning("Receipt refused <" + productID + ">");
             CompletePurchase(productID, PurchaseState.Rejected);
             return;
         }

@@ -6,7 +6,6 @@
 using System;
 using System.Collections;
 using System.Reflection;
-using StubEngine;
 using UnityEngine;
 
 public class iTween : MonoBehaviour
@@ -31,8 +30,8 @@ public class iTween : MonoBehaviour
 
     public static void Stop(GameObject target)
     {
-        foreach (iTween tween in Host.FindAll<iTween>(false))
-            if (tween.gameObject == target)
+        foreach (Component component in target.components.ToArray())
+            if (component is iTween tween)
                 tween.End();
     }
 
@@ -88,12 +87,10 @@ public class iTween : MonoBehaviour
         if (!(method is string name))
             return;
         GameObject receiver = target as GameObject ?? gameObject;
-        foreach (MonoBehaviour script in Host.FindAll<MonoBehaviour>(false))
+        foreach (Component script in receiver.components.ToArray())
         {
-            if (script.gameObject != receiver)
-                continue;
             MethodInfo info = script.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            if (info != null)
+            if (script is MonoBehaviour && info != null)
                 info.Invoke(script, info.GetParameters().Length == 0 ? null : new[] { value });
         }
     }
