@@ -187,7 +187,7 @@ namespace UnityEngine.Purchasing.MiniJSON
                 case JsonValueKind.String:
                     return element.GetString();
                 case JsonValueKind.Number:
-                    return element.TryGetInt64(out long integer) ? integer : element.GetDouble();
+                    return element.TryGetInt64(out long integer) ? (object)integer : element.GetDouble();
                 case JsonValueKind.True:
                     return true;
                 case JsonValueKind.False:
