@@ -5,5 +5,9 @@ public static class SceneTable
 {
     public static void RegisterAll()
     {
+        Host.RegisterScene("Loader", LoaderScene.Create);
+        Host.RegisterScene(SceneName.PrivacyPolicy, PrivacyPolicyScene.Create);
+        Host.RegisterScene(SceneName.CleanupLoader, CleanupLoaderScene.Create);
+        Host.RegisterScene(SceneName.Lobby, LobbyScene.Create);
     }
 }

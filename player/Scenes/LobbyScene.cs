@@ -1,0 +1,120 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+
+// The Lobby scene: the map with a button for each configured level and challenge, the top bar, the
+// dialogs that the lobby opens, and GameAPI, whose Start (after the dialogs' own) shows the lobby.
+static class LobbyScene
+{
+    const float Step = 300;
+
+    internal static void Create()
+    {
+        var config = Build.Data<MetagameConfig>("MetagameConfig.json");
+        var canvas = Build.Canvas();
+        Lobby(canvas, config);
+        Top(canvas);
+        Dialogs(canvas, config);
+        Build.CommonDialogs(canvas);
+
+        var fly = Build.Add<FlyingAnimationComponent>(canvas);
+        var star = Build.Prefab("FlyingStar");
+        star.AddComponent<CanvasGroup>();
+        fly.Infos = new[] { new FlyingAnimationComponentInfo { Prefab = star } };
+
+        var api = Build.Add<GameAPI>(null);
+        api.Canvas = canvas.GetComponent<Canvas>();
+        api.UIAwardPrefab = Build.Prefab("UIAward");
+        api.UIAwardPrefab.AddComponent<UIAward>();
+    }
+
+    static void Lobby(Transform canvas, MetagameConfig config)
+    {
+        var lobby = Build.Dialog<LobbyDialog>(canvas);
+        Build.Place(lobby.Scroll.transform, 0, 0, Build.Width, Build.Height);
+        var content = (RectTransform)Build.Object("Content", lobby.Scroll.transform, -Build.Width / 2, 0, 400 + Step * config.Levels.Length, Build.Height).transform;
+        content.pivot = new Vector2(0, 0.5f);
+        lobby.Scroll.content = content;
+
+        lobby.LevelButtons = Build.Many<UILevelButton>(content, "Level", config.Levels.Length, (b, i) =>
+        {
+            Build.Wire(b.Button, b.OnClick, 200 + Step * i, i % 2 == 0 ? -80 : 80, 120, 120);
+            b.Stars = Build.Many<Image>(b.transform, "Star", 3);
+        });
+        lobby.ChallengeButtons = Build.Many<UIChallengeButton>(content, "Challenge", config.Challenges.Length, (b, i) =>
+        {
+            Build.Wire(b.Button, b.OnClick, 350 + Step * (3 + 4 * i), 240, 140, 140);
+            b.Frames = Build.Many<Image>(b.transform, "Frame", 3);
+            b.GroundSprites = Build.Assets<Sprite>("Ground", 2);
+            b.Anim.Anim.AddClip(new AnimationClip { name = "safe_opening" }, "safe_opening");
+        });
+        lobby.Clouds = new[] { Build.Object("Cloud0", lobby.transform).transform as RectTransform, Build.Object("Cloud1", lobby.transform).transform as RectTransform };
+        lobby.CloudsDelta = Build.Width;
+        lobby.Award.ResourceSprites = Build.Assets<Sprite>("Resource", (int)JourneyResourceName.Count);
+
+        Build.Wire(lobby.PlayerButton.gameObject, lobby.OnPlayer, -560, -300, 120, 120);
+        Build.Wire(lobby.UpgradeButton.gameObject, lobby.UpgradeButton.OnUpgrage, -400, -300, 120, 120);
+        Build.Wire(lobby.FortuneButton.gameObject, lobby.FortuneButton.OnClick, -240, -300, 120, 120);
+        Build.Wire(lobby.BonusButton.gameObject, lobby.BonusButton.OnClick, -80, -300, 120, 120);
+        Build.Wire(lobby.SaleButton.Button, lobby.OnSaleButtonClick, 80, -300, 120, 120);
+        Build.Button(lobby.transform, "Vip", lobby.OnVipSubscription, 240, -300, 120, 120);
+        Build.Button(lobby.transform, "Menu", lobby.OnMenu, 400, -300, 120, 120);
+        Build.Button(lobby.transform, "Options", lobby.OnOptions, 560, -300, 120, 120);
+    }
+
+    static void Top(Transform canvas)
+    {
+        var top = Build.Add<TopDialog>(canvas, "TopDialog", 0, 0, Build.Width, Build.Height);
+        Build.Place(top.TopPanel.transform, 0, 310, Build.Width, 100);
+        top.Elements = new[] { "Coins", "Gems", "Lives", "Stars" }.Select(n => Build.Object(n, top.TopPanel.transform)).ToArray();
+        top.Panels = new TopDialogPanel[] { Build.Add<TopDialogPanel>(top.transform, "LifePanel"), Build.Add<ResourcePanel>(top.transform), Build.Add<ShopPanel>(top.transform) };
+    }
+
+    static void Dialogs(Transform canvas, MetagameConfig config)
+    {
+        var level = Build.Dialog<LevelDialog>(canvas);
+        level.Stars = Build.Many<Image>(level.transform, "Star", 3);
+        var boosters = new[] { JourneyResourceName.Resistor, JourneyResourceName.MaxMultiplier, JourneyResourceName.StartMultiplier };
+        level.Buttons = Build.Many<UIBoosterButton>(level.transform, "Booster", boosters.Length, (b, i) =>
+        {
+            b.ResourceName = boosters[i];
+            b.Icons = new Image[(int)JourneyResourceName.Count];
+            b.Icons[(int)b.ResourceName] = Build.Add<Image>(b.transform, "Icon");
+            Build.Wire(b.gameObject, b.OnClick, -200 + 200 * i, 0, 160, 160);
+        });
+        Build.Button(level.transform, "Play", level.OnPlay, 0, -200);
+        Build.Button(level.transform, "Close", level.OnClose, 560, 300, 80, 80);
+        var about = Build.Dialog<AboutBoosterDialog>(canvas);
+        about.Panels = Build.Many<UIBoosterPanel>(about.transform, "BoosterInfo", boosters.Length, (p, i) => p.ResourceName = boosters[i]);
+
+        var challenge = Build.Dialog<ChallengeDialog>(canvas);
+        challenge.LocationPreviews = Build.Many<UILocationPreview>(challenge.transform, "Location", config.Challenges.Max(c => c.Challenges.Length),
+            (p, i) => p.MecanicIcons = Build.Assets<Sprite>("Mechanic", (int)LocationGameType.Count));
+        Build.Button(challenge.transform, "Play", challenge.OnPlay, 0, -200);
+        Build.Button(challenge.transform, "Close", challenge.OnClose, 560, 300, 80, 80);
+
+        var bonus = Build.Dialog<BonusDialog>(canvas);
+        bonus.Panels = Build.Many<UIBonusGiftPanel>(bonus.transform, "Gift", config.BonusConfig.Items.Length, (p, i) =>
+        {
+            p.Objects = new GameObject[0];
+            Build.Wire(p.gameObject, p.OnClick, -480 + 120 * i, 0, 100, 100);
+        });
+        bonus.ResourceSprite = Build.Assets<Sprite>("Resource", (int)JourneyResourceName.Count);
+        Build.Wire(bonus.FullscreenButton, bonus.OnFullscreen, 0, 0, Build.Width, Build.Height);
+
+        var upgrade = Build.Dialog<UpgradeDialog>(canvas);
+        upgrade.Panels = Build.Many<UIUpgradePanel>(upgrade.transform, "Upgrade", config.UpgradesConfig.Length, (p, i) =>
+        {
+            p.ResourceName = config.UpgradesConfig[i].Name;
+            Build.Wire(p.BuyButton, p.OnBuy, -480 + 160 * i, 0, 140, 80);
+        });
+        Build.Dialog<OptionsDialog>(canvas);
+        Build.Dialog<SaleDialog>(canvas);
+        Build.Dialog<VipSubscriptionDialog>(canvas);
+        Build.Dialog<VipDetectiveCaseDialog>(canvas);
+        var tutorial = Build.Dialog<TutorialDialog>(canvas);
+        tutorial.Tutorials = Enumerable.Range(0, (int)TutorialName.Completed + 1).Select(i => Build.Object(((TutorialName)i).ToString(), tutorial.transform)).ToArray();
+        Build.Button(tutorial.transform, "Next", tutorial.OnNext, 0, -200);
+        Build.Dialog<Tutorial_Safe>(canvas);
+    }
+}
