@@ -9,5 +9,6 @@ public static class SceneTable
         Host.RegisterScene(SceneName.PrivacyPolicy, PrivacyPolicyScene.Create);
         Host.RegisterScene(SceneName.CleanupLoader, CleanupLoaderScene.Create);
         Host.RegisterScene(SceneName.Lobby, LobbyScene.Create);
+        Host.RegisterScene("WebServicesTest", WebServicesTestScene.Build);
     }
 }
