@@ -19,10 +19,24 @@ public class GamePlayer
     public GamePlayer(string saveFolder)
     {
         Host.Reset();
+        NewProcess();
         Host.PersistentDataPath = saveFolder ?? Path.Combine(Path.GetTempPath(), "game-save");
         Directory.CreateDirectory(Host.PersistentDataPath);
         Host.LogHandler = line => _Out.AppendLine(line);
         SceneTable.RegisterAll();
+    }
+
+    /// <summary>
+    /// A run starts as a new process would: the game's singletons that are no engine objects (such as
+    /// Profile.Instance) and its static event subscriptions are empty again.
+    /// </summary>
+    static void NewProcess()
+    {
+        foreach (System.Type type in typeof(Dialog).Assembly.GetTypes())
+            foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                if (!field.IsInitOnly && !field.IsLiteral && !type.ContainsGenericParameters
+                    && (typeof(Delegate).IsAssignableFrom(field.FieldType) || field.FieldType == type && !type.IsValueType))
+                    field.SetValue(null, null);
     }
 
     public void Start(string scene)
@@ -115,6 +129,12 @@ public class GamePlayer
                 _Out.AppendLine("  " + text.name + ": " + text.text.Replace("\n", " | "));
             foreach (InputField input in window.GetComponentsInChildren<InputField>().Where(t => !string.IsNullOrEmpty(t.text)))
                 _Out.AppendLine("  " + input.name + ": [" + input.text + "]");
+            foreach (Button button in window.GetComponentsInChildren<Button>())
+            {
+                Vector2 at = ((RectTransform)button.transform).ScreenRect(Camera.main).center;
+                _Out.AppendLine(string.Format(CultureInfo.InvariantCulture, "  button {0}/{1} at {2:0} {3:0}{4}",
+                    button.transform.parent.name, button.name, at.x, at.y, button.interactable ? "" : " (off)"));
+            }
         }
     }
 

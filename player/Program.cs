@@ -19,6 +19,8 @@ static class Program
         string line;
         while (!Host.QuitRequested && (line = Console.ReadLine()) != null)
             Console.Write(player.Execute(line));
+        // The end of input closes the game, as the person leaving it would.
+        Host.Quit();
         return 0;
     }
 }

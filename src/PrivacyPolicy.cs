@@ -9,6 +9,7 @@ public class PrivacyPolicy : MonoBehaviour
     void Awake()
     {
         Instance = this;
+        Profile.Initialize(); // the scene started on its own has had no Loader to do it
     }
 
     void OnDestroy()

@@ -42,6 +42,13 @@ static class LoaderScene
         go.AddComponent<FacebookManager>();
         go.AddComponent<GooglePlayGamesManager>();
         go.AddComponent<WebLeaderboardManager>();
+        var services = Build.Object("WebServicesManager", go.transform);
+        services.AddComponent<UserServiceApiProvider>();
+        services.AddComponent<LobbyServiceApiProvider>();
+        services.AddComponent<ShopServiceApiProvider>();
+        services.AddComponent<StatisticServiceApiProvider>();
+        services.AddComponent<AdminServiceApiProvider>();
+        services.AddComponent<WebServicesManager>();
         go.AddComponent<Music>().BackgroundAudioClips = Build.Assets<AudioClip>("Music", 1);
 
         var sound = Build.Object("Sound", go.transform);

@@ -32,7 +32,9 @@ static class LobbyScene
     {
         var lobby = Build.Dialog<LobbyDialog>(canvas);
         Build.Place(lobby.Scroll.transform, 0, 0, Build.Width, Build.Height);
-        var content = (RectTransform)Build.Object("Content", lobby.Scroll.transform, -Build.Width / 2, 0, 400 + Step * config.Levels.Length, Build.Height).transform;
+        // The content is anchored at the view's left edge: its anchored position counts from there.
+        var left = Build.Object("LeftEdge", lobby.Scroll.transform, -Build.Width / 2, 0, 0, 0);
+        var content = (RectTransform)Build.Object("Content", left.transform, 0, 0, 400 + Step * config.Levels.Length, Build.Height).transform;
         content.pivot = new Vector2(0, 0.5f);
         lobby.Scroll.content = content;
 
