@@ -60,7 +60,7 @@ static class LoaderScene
     [Serializable]
     class LocalizationData
     {
-        public List<LocalizedString> Strings;
-        public List<LocalizedString> Tutorial;
+        public List<LocalizedString> Strings = new List<LocalizedString>();
+        public List<LocalizedString> Tutorial = new List<LocalizedString>();
     }
 }
