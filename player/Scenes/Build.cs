@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Reflection;
 using StubEngine;
-using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
