@@ -129,6 +129,8 @@ public class GamePlayer
                 _Out.AppendLine("  " + text.name + ": " + text.text.Replace("\n", " | "));
             foreach (InputField input in window.GetComponentsInChildren<InputField>().Where(t => !string.IsNullOrEmpty(t.text)))
                 _Out.AppendLine("  " + input.name + ": [" + input.text + "]");
+            foreach (UIItemControl item in window.GetComponentsInChildren<UIItemControl>().Where(i => i.Icon.enabled && i.Icon.sprite != null))
+                _Out.AppendLine("  " + item.name + ": <" + item.Icon.sprite.name + ">");
             foreach (Button button in window.GetComponentsInChildren<Button>())
             {
                 Vector2 at = ((RectTransform)button.transform).ScreenRect(Camera.main).center;

@@ -9,6 +9,9 @@ public static class SceneTable
         Host.RegisterScene(SceneName.PrivacyPolicy, PrivacyPolicyScene.Create);
         Host.RegisterScene(SceneName.CleanupLoader, CleanupLoaderScene.Create);
         Host.RegisterScene(SceneName.Lobby, LobbyScene.Create);
+        Host.RegisterScene(SceneName.GameLoader, HogSceneBuilder.CreateGameLoader);
+        Host.RegisterScene(SceneName.Hog, HogSceneBuilder.Create);
+        LocationScene.Register();
         Host.RegisterScene("WebServicesTest", WebServicesTestScene.Build);
     }
 }

@@ -64,7 +64,22 @@ static class LobbyScene
         Build.Button(lobby.transform, "Options", lobby.OnOptions, 560, -300, 120, 120);
     }
 
-    static void Top(Transform canvas)
+    /// <summary>The booster buttons of a dialog that starts a level, and the dialog about the boosters that they open.</summary>
+    internal static UIBoosterButton[] Boosters(Transform canvas, Transform dialog)
+    {
+        var boosters = new[] { JourneyResourceName.Resistor, JourneyResourceName.MaxMultiplier, JourneyResourceName.StartMultiplier };
+        var about = Build.Dialog<AboutBoosterDialog>(canvas);
+        about.Panels = Build.Many<UIBoosterPanel>(about.transform, "BoosterInfo", boosters.Length, (p, i) => p.ResourceName = boosters[i]);
+        return Build.Many<UIBoosterButton>(dialog, "Booster", boosters.Length, (b, i) =>
+        {
+            b.ResourceName = boosters[i];
+            b.Icons = new Image[(int)JourneyResourceName.Count];
+            b.Icons[(int)b.ResourceName] = Build.Add<Image>(b.transform, "Icon");
+            Build.Wire(b.gameObject, b.OnClick, -200 + 200 * i, 0, 160, 160);
+        });
+    }
+
+    internal static void Top(Transform canvas)
     {
         var top = Build.Add<TopDialog>(canvas, "TopDialog", 0, 0, Build.Width, Build.Height);
         Build.Place(top.TopPanel.transform, 0, 310, Build.Width, 100);
@@ -76,18 +91,9 @@ static class LobbyScene
     {
         var level = Build.Dialog<LevelDialog>(canvas);
         level.Stars = Build.Many<Image>(level.transform, "Star", 3);
-        var boosters = new[] { JourneyResourceName.Resistor, JourneyResourceName.MaxMultiplier, JourneyResourceName.StartMultiplier };
-        level.Buttons = Build.Many<UIBoosterButton>(level.transform, "Booster", boosters.Length, (b, i) =>
-        {
-            b.ResourceName = boosters[i];
-            b.Icons = new Image[(int)JourneyResourceName.Count];
-            b.Icons[(int)b.ResourceName] = Build.Add<Image>(b.transform, "Icon");
-            Build.Wire(b.gameObject, b.OnClick, -200 + 200 * i, 0, 160, 160);
-        });
+        level.Buttons = Boosters(canvas, level.transform);
         Build.Button(level.transform, "Play", level.OnPlay, 0, -200);
         Build.Button(level.transform, "Close", level.OnClose, 560, 300, 80, 80);
-        var about = Build.Dialog<AboutBoosterDialog>(canvas);
-        about.Panels = Build.Many<UIBoosterPanel>(about.transform, "BoosterInfo", boosters.Length, (p, i) => p.ResourceName = boosters[i]);
 
         var challenge = Build.Dialog<ChallengeDialog>(canvas);
         challenge.LocationPreviews = Build.Many<UILocationPreview>(challenge.transform, "Location", config.Challenges.Max(c => c.Challenges.Length),

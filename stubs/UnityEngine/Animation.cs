@@ -139,6 +139,21 @@ namespace UnityEngine
     public sealed class Animator : Behaviour
     {
         internal string state;
-        public void Play(string stateName) => state = stateName;
+        [NonSerialized] float time;
+        // What the controller asset holds: a state's length and the method its clip's end event calls on the object's scripts.
+        internal Dictionary<string, (float length, string method)> endEvents = new Dictionary<string, (float, string)>();
+
+        public void Play(string stateName)
+        {
+            state = stateName;
+            time = 0;
+        }
+
+        internal override void Tick(float dt)
+        {
+            if (state == null || !endEvents.TryGetValue(state, out var e) || time > e.length || (time += dt) <= e.length) return;
+            foreach (var c in go.components.ToArray())
+                if (c is MonoBehaviour b) StubEngine.Runtime.Send(b, e.method);
+        }
     }
 }
