@@ -53,6 +53,7 @@ public class HogLevelTests
         for (int found = 0; found < HogScene.Instance.TotalItems; found++)
             Find(player, NextItem());
         player.Execute("wait 3");
+        Assert.False(HogScene.Instance.World.GetItem("guitar").GetLayer(PhotoshopHog.LayerType.Image).activeSelf);
 
         var game = GameHogDialog.Instance;
         Assert.Equal(0, game.MissclickCount);
@@ -99,6 +100,7 @@ public class HogLevelTests
     {
         var player = Play();
         for (int i = 0; i < Globals.MissBlockCount; i++) player.Execute(Empty);
+        Assert.Equal(Globals.MissBlockCount, GameHogDialog.Instance.GetComponentsInChildren<AutodestroyParticleSystemComponent>().Length);
         Assert.Contains("BlockDialog\n  Caption: Continue (5)", player.Execute("show"));
         Find(player, "guitar");
         Assert.Equal(0, GameHogDialog.Instance.Score);
