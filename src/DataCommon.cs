@@ -11,6 +11,8 @@ public class MetagameConfig : HogConfig
 	[Tooltip("Здесь все продукты")]
 	public ProductConfig[] Products;
 	public ShopOfferConfig ShopOffer;
+	public SaleConfig[] Sales;
+	public SaleOfferConfig[] SaleOffers;
 
 	public JourneyResourceShopConfig[] ResourceShopConfigs;
 	public JourneyResourceShopConfig GetResourceShopConfig(JourneyResourceName resourceName)
@@ -590,6 +592,29 @@ public class SaleData
 		MadeCoinOrGemsPurchase = false;
 		// Reset clears purchase history, unlike End which keeps records and flags.
 		SaleRecords = new List<SaleRecordData>();
+	}
+
+	/// <summary>
+	/// Starts the first offer meant for the player's purchase history that still has something
+	/// unbought; it runs for its Time.
+	/// </summary>
+	public void Start(SaleOfferConfig[] offers)
+	{
+		for (int i = 0; i < offers.Length; i++)
+		{
+			SaleOfferConfig offer = offers[i];
+			if ((offer.DidNotBoughtAnything && MadeAnyPurchase) || (offer.DidNotBoughtGemsOrCoins && MadeCoinOrGemsPurchase) || IsMadeAllPurchases(offer))
+			{
+				continue;
+			}
+			SaleID = offer.ID;
+			Timer = offer.Time;
+			if (ShowHideEvent != null)
+			{
+				ShowHideEvent(true);
+			}
+			return;
+		}
 	}
 
 	public void End()

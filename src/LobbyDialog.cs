@@ -120,6 +120,8 @@ public class LobbyDialog : Dialog
 		}
 
 		base.Show();
+
+		TryStartSale();
 			
 		Setup();
 
@@ -251,6 +253,19 @@ public class LobbyDialog : Dialog
 
 	private void AppResumedHandler()
 	{
+		TryStartSale();
+	}
+
+	/// <summary>
+	/// Each session (the start or a resume) may start a sale, when none is running.
+	/// </summary>
+	private void TryStartSale()
+	{
+		if (HelperManager.Instance.NewSaleSession && Profile.SaleData.HasSale == false)
+		{
+			Profile.SaleData.Start(DataBase.MetagameConfig.SaleOffers);
+		}
+		HelperManager.Instance.NewSaleSession = false;
 	}
 
 	private void TryShowRateMessageBox()
@@ -509,6 +524,7 @@ public class LobbyDialog : Dialog
 		}
 		else
 		{
+			VipPanel.Show(VipPanel.WindowRT.position);
 		}
 	}
 

@@ -26,6 +26,16 @@ public class ShopPanel : TopDialogPanel
 	}
 
 	/// <summary>
+	/// Each product button of the panel passes its product's ID; the store's answer decides what the
+	/// player gets.
+	/// </summary>
+	public void OnBuy(string productID)
+	{
+		Sound.Play(SoundName.Click);
+		BillingManager.Instance.BuyProduct(productID);
+	}
+
+	/// <summary>
 	/// Centres the panel on the screen, for screens where the bar above it is cut down.
 	/// </summary>
 	public void MakeCenterAligned()

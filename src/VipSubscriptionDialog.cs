@@ -25,6 +25,15 @@ public class VipSubscriptionDialog : Dialog
 		_Instance = null;
 	}
 
+	/// <summary>
+	/// The buy button passes the subscription product's ID; VIP starts only when the store is paid.
+	/// </summary>
+	public void OnBuy(string productID)
+	{
+		Sound.Play(SoundName.Click);
+		BillingManager.Instance.BuyProduct(productID);
+	}
+
 	public void OnClose()
 	{
 		CloseDialog();

@@ -60,6 +60,8 @@ static class LobbyScene
         Build.Wire(lobby.BonusButton.gameObject, lobby.BonusButton.OnClick, -80, -300, 120, 120);
         Build.Wire(lobby.SaleButton.Button, lobby.OnSaleButtonClick, 80, -300, 120, 120);
         Build.Button(lobby.transform, "Vip", lobby.OnVipSubscription, 240, -300, 120, 120);
+        Build.Place(lobby.VipPanel.transform, 0, 0, Build.Width, Build.Height);
+        Build.Button(lobby.VipPanel.transform, "Fullscreen", lobby.VipPanel.OnFullscreen, 0, 0, Build.Width, Build.Height);
         Build.Button(lobby.transform, "Menu", lobby.OnMenu, 400, -300, 120, 120);
         Build.Button(lobby.transform, "Options", lobby.OnOptions, 560, -300, 120, 120);
     }
@@ -85,6 +87,14 @@ static class LobbyScene
         Build.Place(top.TopPanel.transform, 0, 310, Build.Width, 100);
         top.Elements = new[] { "Coins", "Gems", "Lives", "Stars" }.Select(n => Build.Object(n, top.TopPanel.transform)).ToArray();
         top.Panels = new TopDialogPanel[] { Build.Add<TopDialogPanel>(top.transform, "LifePanel"), Build.Add<ResourcePanel>(top.transform), Build.Add<ShopPanel>(top.transform) };
+        var shop = (ShopPanel)top.Panels[(int)TopDialog.PanelType.Shop];
+        var products = Build.Data<MetagameConfig>("MetagameConfig.json").ShopOffer.Items;
+        for (int i = 0; i < products.Length; i++)
+        {
+            string id = products[i].ID;
+            Build.Button(shop.transform, id, () => shop.OnBuy(id), -300 + 300 * i, 0, 240, 120);
+        }
+        Build.Button(shop.transform, "Close", shop.OnClose, 560, 300, 80, 80);
     }
 
     static void Dialogs(Transform canvas, MetagameConfig config)
@@ -109,6 +119,7 @@ static class LobbyScene
         });
         bonus.ResourceSprite = Build.Assets<Sprite>("Resource", (int)JourneyResourceName.Count);
         Build.Wire(bonus.FullscreenButton, bonus.OnFullscreen, 0, 0, Build.Width, Build.Height);
+        Build.Button(bonus.transform, "Close", bonus.OnClose, 560, 300, 80, 80);
 
         var upgrade = Build.Dialog<UpgradeDialog>(canvas);
         upgrade.Panels = Build.Many<UIUpgradePanel>(upgrade.transform, "Upgrade", config.UpgradesConfig.Length, (p, i) =>
@@ -117,9 +128,16 @@ static class LobbyScene
             Build.Wire(p.BuyButton, p.OnBuy, -480 + 160 * i, 0, 140, 80);
         });
         Build.Dialog<OptionsDialog>(canvas);
-        Build.Dialog<SaleDialog>(canvas);
-        Build.Dialog<VipSubscriptionDialog>(canvas);
-        Build.Dialog<VipDetectiveCaseDialog>(canvas);
+        var sale = Build.Dialog<SaleDialog>(canvas);
+        sale.Pages = Build.Many<UISalePage>(sale.transform, "Page", config.SaleOffers.Max(o => o.SaleConfigIDs.Length),
+            (p, i) => Build.Button(p.transform, "BuyButton", () => sale.OnBuy(i), 0, -200));
+        Build.Button(sale.transform, "Close", sale.OnClose, 560, 300, 80, 80);
+        var vip = Build.Dialog<VipSubscriptionDialog>(canvas);
+        Build.Button(vip.transform, "Buy", () => vip.OnBuy("vip"), 0, -200);
+        Build.Button(vip.transform, "Close", vip.OnClose, 560, 300, 80, 80);
+        var vipCase = Build.Dialog<VipDetectiveCaseDialog>(canvas);
+        Build.Button(vipCase.transform, "Take", vipCase.OnTake, 0, -200);
+        Build.Button(vipCase.transform, "Close", vipCase.OnClose, 560, 300, 80, 80);
         var tutorial = Build.Dialog<TutorialDialog>(canvas);
         tutorial.Tutorials = Enumerable.Range(0, (int)TutorialName.Completed + 1).Select(i => Build.Object(((TutorialName)i).ToString(), tutorial.transform)).ToArray();
         Build.Button(tutorial.transform, "Next", tutorial.OnNext, 0, -200);
