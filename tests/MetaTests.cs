@@ -244,9 +244,9 @@ public class MetaTests : IDisposable
         int[] before = Amounts();
         player.Execute("call UIUpgradeButton.OnUpgrage");
         player.Execute("call UIUpgradePanel[0].OnBuy");
-        Assert.Contains("button ShopPanel/gems_small", player.Execute("show"));
+        Assert.Contains("button ShopPanel/gems_small at 640 360", player.Execute("show"));
 
-        Assert.Contains("[Store] com.valvavan.hidden.gems_small: not paid", player.Execute("call ShopPanel.OnBuy gems_small") + player.Execute("wait 1"));
+        Assert.Contains("[Store] com.valvavan.hidden.gems_small: not paid", player.Execute("tap 640 360") + player.Execute("wait 1"));
         Assert.Equal(before, Amounts());
         Assert.Equal(0, Profile.Data.GetResourceUpgrade(JourneyResourceName.Resistor));
     }

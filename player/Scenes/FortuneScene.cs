@@ -20,6 +20,7 @@ static class FortuneScene
             fortune.ArrowAnim.Anim.AddClip(new AnimationClip { name = clip }, clip);
         fortune.ArrowCanvasGroup = fortune.ArrowAnim.gameObject.AddComponent<CanvasGroup>();
         Build.Wire(fortune.RotateButton, fortune.OnRotate, 0, 0, 120, 120);
+        fortune.RotateButton.transform.SetAsLastSibling(); // over the wheel's centre
         Build.Wire(fortune.CloseButton, fortune.OnClose, 560, 300, 80, 80);
 
         var award = Build.Dialog<FortuneAwardDialog>(canvas);

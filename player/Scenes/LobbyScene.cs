@@ -15,6 +15,8 @@ static class LobbyScene
         Lobby(canvas, config);
         Top(canvas);
         Dialogs(canvas, config);
+        // The top bar's panels (the shop, a resource to buy) open over the lobby's dialogs.
+        canvas.GetComponentsInChildren<TopDialog>()[0].transform.SetAsLastSibling();
         Build.CommonDialogs(canvas);
 
         var fly = Build.Add<FlyingAnimationComponent>(canvas);
