@@ -75,9 +75,9 @@ public class AppMetricaManager : MonoBehaviour
     private void LogHandler(string eventName, List<string> arguments)
     {
         string value = string.Empty;
-        if (arguments != null && arguments.Count > 0)
+        if (arguments != null && arguments.Count > 1)
         {
-            value = arguments[0];
+            value = arguments[1];
         }
         
         switch (eventName)
@@ -86,7 +86,7 @@ public class AppMetricaManager : MonoBehaviour
                 ReportUserProfileUpdate("current_episode", value);
                 break;
             case "subscription":
-                // bool.Parse throws if the first argument is missing or is not "True" or "False".
+                // bool.Parse throws if the first pair's value is missing or is not "True" or "False".
                 bool isEnergySubs = bool.Parse(value);
                 ReportUserProfileUpdate(isEnergySubs ? ProfileAttribute.EnergySubsDate : ProfileAttribute.EnergyUnsubsDate, System.DateTime.Now.ToString());
                 break;

@@ -33,13 +33,13 @@ public class HogLevelTests
         return player;
     }
 
-    static void Find(GamePlayer player, string id)
+    internal static void Find(GamePlayer player, string id)
     {
         PhotoshopHog.Layer image = Location1.Groups.Single(g => g.Name == id).Layers[0];
         player.Execute(FormattableString.Invariant($"tap {image.X + image.Width / 2} {Location1.Height - image.Y - image.Height / 2}"));
     }
 
-    static string NextItem(int slot = 0)
+    internal static string NextItem(int slot = 0)
     {
         return HogScene.Instance.UIItems.Where(i => i != null).ElementAt(slot).ID;
     }

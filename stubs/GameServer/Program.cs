@@ -4,6 +4,7 @@
 // Start: dotnet run --project stubs/GameServer [-- --port N]  (or GAME_SERVER_PORT; default 5080).
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 using Microsoft.AspNetCore.Builder;
@@ -46,6 +47,7 @@ namespace GameServer
             app.Use(async (context, next) =>
             {
                 string service = context.Request.Path.Value.Split('/', StringSplitOptions.RemoveEmptyEntries).FirstOrDefault();
+                if (service == "picture") { await next(context); return; }
                 string key = service == null ? null : (string)store.Seed["apiKeys"][service];
                 if (key == null || context.Request.Headers["x-api-key"] != key)
                     await Error(key == null ? 404 : 401, key == null ? "Unknown service" : "Invalid API key").ExecuteAsync(context);
@@ -56,6 +58,10 @@ namespace GameServer
             MapLobby(app, store);
             MapShop(app, store);
             MapStatistic(app, store);
+            // A social account's profile picture, as the social network serves it: a blank placeholder.
+            var picture = new MemoryStream();
+            typeof(Server).Assembly.GetManifestResourceStream("picture.png").CopyTo(picture);
+            app.MapGet("/picture/{name}", (string name) => Results.File(picture.ToArray(), "image/png"));
             app.MapGet("/admin/version", () => Results.Ok(new { supportedClientVersions = store.Seed["supportedClientVersions"] }));
             return app;
         }
@@ -80,9 +86,17 @@ namespace GameServer
                 ? provider + ":" + token.Substring(prefix.Length) : null;
         }
 
+        // The user's social account, with the address of its picture on this server.
+        static User Bind(User u, string social, HttpRequest r)
+        {
+            u.Social = social;
+            u.Image = r.Scheme + "://" + r.Host + "/picture/" + social.Replace(':', '-') + ".png";
+            return u;
+        }
+
         static void MapUser(WebApplication app, Store store)
         {
-            app.MapPost("/user/auth", (AuthBody b) =>
+            app.MapPost("/user/auth", (AuthBody b, HttpRequest r) =>
             {
                 if (b.Id == null && b.Token == null)
                 {
@@ -95,18 +109,17 @@ namespace GameServer
                 if (b.Token == null) return Find(store, b.Id)(u => Results.Ok(u));
                 string social = Social(b.Provider, b.Token);
                 if (social == null) return Error(401, "Invalid " + b.Provider + " token");
-                if (b.Id == null) return Results.Ok(store.FindBySocial(social) ?? store.CreateUser(social));
+                if (b.Id == null) return Results.Ok(store.FindBySocial(social) ?? Bind(store.CreateUser(social), social, r));
                 return Find(store, b.Id)(u => u.Social == social ? Results.Ok(u) : Error(403, "The " + b.Provider + " account is not bound to user " + b.Id));
             });
             app.MapGet("/user/{id}", (string id) => Find(store, id)(u => Results.Ok(u)));
-            app.MapPost("/user/{id}/social", (string id, SocialBody b) => Find(store, id)(u =>
+            app.MapPost("/user/{id}/social", (string id, SocialBody b, HttpRequest r) => Find(store, id)(u =>
             {
                 string social = Social(b.Provider, b.Token);
                 if (social == null) return Error(401, "Invalid " + b.Provider + " token");
                 User owner = store.FindBySocial(social);
                 if (owner != null && owner != u) return Error(409, "The " + b.Provider + " account is bound to user " + owner.Id);
-                u.Social = social;
-                return Results.Ok(u);
+                return Results.Ok(Bind(u, social, r));
             }));
             app.MapDelete("/user/{id}/social", (string id) => Find(store, id)(u =>
             {

@@ -61,7 +61,8 @@ namespace GameServer
 
         public User CreateUser(string social)
         {
-            string id = "p" + (Users.Count + 1);
+            // The game keeps a player id only when it is a GUID (Utils.IsGuid).
+            string id = Guid.NewGuid().ToString("N");
             // Segments alternate by sign-up order, so the two test groups fill evenly.
             var user = new User { Id = id, Social = social, Segment = Users.Count % 2 == 0 ? "a" : "b", ReferralKey = "ref-" + id };
             Users[id] = user;
