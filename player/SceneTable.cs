@@ -13,6 +13,7 @@ public static class SceneTable
         Host.RegisterScene(SceneName.Hog, HogSceneBuilder.Create);
         LocationScene.Register();
         Host.RegisterScene(SceneName.Fortune, FortuneScene.Create);
+        Host.RegisterScene(SceneName.ProfileLoader, ProfileLoaderScene.Create);
         Host.RegisterScene("WebServicesTest", WebServicesTestScene.Build);
     }
 }
