@@ -11,7 +11,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 // Plays the engine's part: sets the stand-in up, registers the scene table and carries out the
-// typed commands (wait, call, tap, drag, type, show) that stand in for the person at the screen.
+// typed commands (wait, call, tap, drag, key, type, show) that stand in for the person at the screen.
 public class GamePlayer
 {
     readonly StringBuilder _Out = new StringBuilder();
@@ -55,6 +55,7 @@ public class GamePlayer
             else if (words[0] == "call") Call(words[1], words.Skip(2).ToArray());
             else if (words[0] == "tap") Input(() => Host.Tap(Number(words[1]), Number(words[2])));
             else if (words[0] == "drag") Input(() => Host.Drag(Number(words[1]), Number(words[2]), Number(words[3]), Number(words[4])));
+            else if (words[0] == "key") Input(() => Host.KeyDown((KeyCode)Enum.Parse(typeof(KeyCode), words[1])));
             else if (words[0] == "type") Type(words[1], line.Trim().Split(new[] { ' ' }, 3).ElementAtOrDefault(2) ?? "");
             else if (words[0] == "show") Show();
             else _Out.AppendLine("unknown command: " + words[0]);

@@ -288,7 +288,7 @@ public class LobbyDialog : Dialog
 
 		TutorialName tutorial = Profile.Data.Tutorial;
 
-		if (tutorial == TutorialName.None || (Profile.Data.Level == 5 && tutorial == TutorialName.Upgrade))
+		if (tutorial == TutorialName.Start || (Profile.Data.Level == 5 && tutorial == TutorialName.Upgrade))
 		{
 			TutorialDialog.Instance.Show();
 		}

@@ -1,10 +1,12 @@
 using UnityEngine;
 
 /// <summary>
-/// Game options, opened from the lobby menu.
+/// Game options, opened from the lobby menu: music and sound on or off.
 /// </summary>
 public class OptionsDialog : Dialog
 {
+	public VHToggleButton SoundToggle, MusicToggle;
+
 	private static OptionsDialog _Instance;
 
 	public static OptionsDialog Instance
@@ -23,6 +25,32 @@ public class OptionsDialog : Dialog
 	private void OnDestroy()
 	{
 		_Instance = null;
+	}
+
+	public override void Show()
+	{
+		base.Show();
+		Setup();
+	}
+
+	public void OnMusic()
+	{
+		Sound.Play(SoundName.Click);
+		Profile.Music = !Profile.Music;
+		Setup();
+	}
+
+	public void OnSound()
+	{
+		Sound.Play(SoundName.Click);
+		Profile.Sound = !Profile.Sound;
+		Setup();
+	}
+
+	private void Setup()
+	{
+		SoundToggle.IsChecked = Profile.Sound;
+		MusicToggle.IsChecked = Profile.Music;
 	}
 
 	public void OnClose()

@@ -35,6 +35,9 @@ public class TopDialog : Dialog
 	public LootboxPanel LootboxPanel;
 	public RectTransform StarOriginRT;
 	public TextMeshProUGUI StarsCount;
+	public TextMeshProUGUI CoinsCount;
+	public TextMeshProUGUI GemsCount;
+	public TextMeshProUGUI LivesCount;
 
 	#region Private Members
 
@@ -65,6 +68,38 @@ public class TopDialog : Dialog
 	}
 
 	/// <summary>
+	/// The counters follow the profile's changes while the dialog is shown.
+	/// </summary>
+	private void OnEnable()
+	{
+		Profile.CoinsChangedEvent += ResourceChangedHandler;
+		Profile.DiamondsChangedEvent += ResourceChangedHandler;
+		Profile.StarsChangedEvent += ResourceChangedHandler;
+		Profile.ChangedLivesEvent += UpdateCounters;
+	}
+
+	private void OnDisable()
+	{
+		Profile.CoinsChangedEvent -= ResourceChangedHandler;
+		Profile.DiamondsChangedEvent -= ResourceChangedHandler;
+		Profile.StarsChangedEvent -= ResourceChangedHandler;
+		Profile.ChangedLivesEvent -= UpdateCounters;
+	}
+
+	private void ResourceChangedHandler(int oldValue, int newValue, string contentType, string contentID)
+	{
+		UpdateCounters();
+	}
+
+	private void UpdateCounters()
+	{
+		CoinsCount.text = Profile.Coins.ToString();
+		GemsCount.text = Profile.Gems.ToString();
+		LivesCount.text = Profile.Lives.ToString();
+		StarsCount.text = Profile.Stars.ToString();
+	}
+
+	/// <summary>
 	/// Hidden in Start rather than Awake, so the panels inside it get their Awake first.
 	/// </summary>
 	private void Start()
@@ -80,7 +115,7 @@ public class TopDialog : Dialog
 	{
 		base.Show();
 
-		StarsCount.text = Profile.Stars.ToString();
+		UpdateCounters();
 	}
 
 	/// <summary>

@@ -1,9 +1,12 @@
+using System;
 using TMPro;
 using UnityEngine;
 
 /// <summary>
 /// Shows the tutorial step the profile has reached: that step's panel and its text from the
-/// tutorial table. Next moves the profile on to the following step.
+/// tutorial table. Next, or the action that the step asks for (the button or helper that it
+/// hooks), moves the profile on to the following step, which shows at once while it belongs to
+/// the same screen.
 /// </summary>
 public class TutorialDialog : Dialog
 {
@@ -16,6 +19,15 @@ public class TutorialDialog : Dialog
 	#region Private Members
 
 	private static TutorialDialog _Instance;
+
+	/// <summary>
+	/// The steps that end their screen's run of steps: the next one shows elsewhere.
+	/// </summary>
+	private static readonly TutorialName[] LastOnScreen =
+	{
+		TutorialName.Start, TutorialName.FirstPlayHint, TutorialName.Booster, TutorialName.Upgrade,
+		TutorialName.CompassAbout, TutorialName.Anagram, TutorialName.Light, TutorialName.Completed
+	};
 
 	#endregion
 
@@ -69,18 +81,86 @@ public class TutorialDialog : Dialog
 		}
 
 		Message.text = Localization.GetTutorial(step.ToString());
+
+		Hook(step);
+	}
+
+	public override void Hide()
+	{
+		Hook(TutorialName.None);
+
+		base.Hide();
 	}
 
 	public void OnNext()
 	{
 		Sound.Play(SoundName.Click);
 
-		if (Profile.Data.Tutorial < TutorialName.Completed)
+		MoveOn();
+	}
+
+	private void MoveOn()
+	{
+		TutorialName step = Profile.Data.Tutorial;
+		if (step < TutorialName.Completed)
 		{
 			Profile.Data.Tutorial++;
 		}
 
-		Hide();
+		if (Array.IndexOf(LastOnScreen, step) < 0)
+		{
+			Show();
+		}
+		else
+		{
+			Hide();
+		}
+	}
+
+	/// <summary>
+	/// Hooks the action that the step asks for, and drops the other hooks. The helper that a step
+	/// teaches is unlocked for it.
+	/// </summary>
+	private void Hook(TutorialName step)
+	{
+		LobbyDialog lobby = LobbyDialog.Instance;
+		if (lobby != null)
+		{
+			lobby.LevelButtons[0].TutorialClickEvent = step == TutorialName.Start ? new Action(LevelClickHandler) : null;
+			lobby.UpgradeButton.TutorialClickEvent = step == TutorialName.Upgrade ? new Action(UpgradeClickHandler) : null;
+		}
+
+		GameDialog game = LocationAPI.Instance != null ? LocationAPI.Instance.GameDialog : null;
+		if (game != null)
+		{
+			game.TutorialHintEvent = step == TutorialState.HintExample1 ? new Action(MoveOn) : null;
+			game.TutorialCompassEvent = Unlock(step, TutorialState.CompassExample, game.CommonLayout.CompassButton);
+			game.TutorialDecoderEvent = Unlock(step, TutorialState.Decoder4, game.CommonLayout.DecoderButton);
+			game.TutorialLightEvent = Unlock(step, TutorialState.Flashlight4, game.CommonLayout.LightButton);
+		}
+	}
+
+	private Action Unlock(TutorialName step, TutorialName helperStep, UICooldownButton helper)
+	{
+		if (step != helperStep || helper == null)
+		{
+			return null;
+		}
+
+		helper.SetupTutorial();
+		return MoveOn;
+	}
+
+	private void LevelClickHandler()
+	{
+		MoveOn();
+		LobbyDialog.Instance.LevelButtons[0].Play();
+	}
+
+	private void UpgradeClickHandler()
+	{
+		MoveOn();
+		UpgradeDialog.Instance.Show();
 	}
 
 	#endregion

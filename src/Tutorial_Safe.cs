@@ -25,6 +25,21 @@ public class Tutorial_Safe : Dialog
 		_Instance = null;
 	}
 
+	/// <summary>
+	/// Opening the safe with stars, as the hint asks, closes the hint.
+	/// </summary>
+	public override void Show()
+	{
+		base.Show();
+		LobbyDialog.Instance.ChallengeButtons[0].TutorialClickEvent = SafeOpenedHandler;
+	}
+
+	private void SafeOpenedHandler()
+	{
+		LobbyDialog.Instance.ChallengeButtons[0].TutorialClickEvent = null;
+		Hide();
+	}
+
 	public void OnClose()
 	{
 		CloseDialog();

@@ -30,6 +30,9 @@ public class HogLevelTests
         player.Execute("wait 2");
         player.Execute("call StartDialog.OnPlay");
         player.Execute("wait 1");
+        // Past the first level's tutorial, whose steps stop the clock (LobbyTests plays them).
+        Profile.Data.Tutorial = TutorialName.Completed;
+        player.Execute("call TutorialDialog.OnNext");
         return player;
     }
 
@@ -69,7 +72,7 @@ public class HogLevelTests
         player.Execute("wait 3");
         Assert.Equal(SceneName.Lobby, Host.ActiveScene);
         Assert.True(Profile.Data.Levels[1].Unlocked);
-        Assert.Matches("button Level1/Button at [0-9]+ [0-9]+\n", player.Execute("show"));
+        Assert.Matches("button Level1/Button at -?[0-9]+ [0-9]+\n", player.Execute("show"));
     }
 
     [Fact]

@@ -40,12 +40,14 @@ static class LobbyScene
 
         lobby.LevelButtons = Build.Many<UILevelButton>(content, "Level", config.Levels.Length, (b, i) =>
         {
-            Build.Wire(b.Button, b.OnClick, 200 + Step * i, i % 2 == 0 ? -80 : 80, 120, 120);
+            Build.Place(b.transform, 200 + Step * i, i % 2 == 0 ? -80 : 80, 120, 120);
+            Build.Wire(b.Button, b.OnClick, 0, 0, 120, 120);
             b.Stars = Build.Many<Image>(b.transform, "Star", 3);
         });
         lobby.ChallengeButtons = Build.Many<UIChallengeButton>(content, "Challenge", config.Challenges.Length, (b, i) =>
         {
-            Build.Wire(b.Button, b.OnClick, 350 + Step * (3 + 4 * i), 240, 140, 140);
+            Build.Place(b.transform, 350 + Step * (3 + 4 * i), 240, 140, 140);
+            Build.Wire(b.Button, b.OnClick, 0, 0, 140, 140);
             b.Frames = Build.Many<Image>(b.transform, "Frame", 3);
             b.GroundSprites = Build.Assets<Sprite>("Ground", 2);
             b.Anim.Anim.AddClip(new AnimationClip { name = "safe_opening" }, "safe_opening");
@@ -53,6 +55,9 @@ static class LobbyScene
         lobby.Clouds = new[] { Build.Object("Cloud0", lobby.transform).transform as RectTransform, Build.Object("Cloud1", lobby.transform).transform as RectTransform };
         lobby.CloudsDelta = Build.Width;
         lobby.Award.ResourceSprites = Build.Assets<Sprite>("Resource", (int)JourneyResourceName.Count);
+        lobby.PlayerMarker.transform.SetParent(content, false);
+        var comingSoon = Build.Add<UICoomingSoonButton>(content, "ComingSoon", 200 + Step * config.Levels.Length, 0, 120, 120);
+        Build.Wire(comingSoon.Btn, comingSoon.OnClick, 0, 0, 120, 120);
 
         Build.Wire(lobby.PlayerButton.gameObject, lobby.OnPlayer, -560, -300, 120, 120);
         Build.Wire(lobby.UpgradeButton.gameObject, lobby.UpgradeButton.OnUpgrage, -400, -300, 120, 120);
@@ -70,6 +75,7 @@ static class LobbyScene
         var boosters = new[] { JourneyResourceName.Resistor, JourneyResourceName.MaxMultiplier, JourneyResourceName.StartMultiplier };
         var about = Build.Dialog<AboutBoosterDialog>(canvas);
         about.Panels = Build.Many<UIBoosterPanel>(about.transform, "BoosterInfo", boosters.Length, (p, i) => p.ResourceName = boosters[i]);
+        Build.Button(about.transform, "Close", about.OnClose, 560, 300, 80, 80);
         return Build.Many<UIBoosterButton>(dialog, "Booster", boosters.Length, (b, i) =>
         {
             b.ResourceName = boosters[i];
@@ -85,6 +91,9 @@ static class LobbyScene
         Build.Place(top.TopPanel.transform, 0, 310, Build.Width, 100);
         top.Elements = new[] { "Coins", "Gems", "Lives", "Stars" }.Select(n => Build.Object(n, top.TopPanel.transform)).ToArray();
         top.Panels = new TopDialogPanel[] { Build.Add<TopDialogPanel>(top.transform, "LifePanel"), Build.Add<ResourcePanel>(top.transform), Build.Add<ShopPanel>(top.transform) };
+        var resource = (ResourcePanel)top.Panels[(int)TopDialog.PanelType.Resource];
+        Build.Button(resource.transform, "Buy", resource.OnBuy, 0, -100);
+        Build.Button(resource.transform, "Close", resource.OnClose, 560, 240, 80, 80);
     }
 
     static void Dialogs(Transform canvas, MetagameConfig config)
@@ -94,6 +103,7 @@ static class LobbyScene
         level.Buttons = Boosters(canvas, level.transform);
         Build.Button(level.transform, "Play", level.OnPlay, 0, -200);
         Build.Button(level.transform, "Close", level.OnClose, 560, 300, 80, 80);
+        Build.Button(level.transform, "Info", level.OnInfo, -560, 300, 80, 80);
 
         var challenge = Build.Dialog<ChallengeDialog>(canvas);
         challenge.LocationPreviews = Build.Many<UILocationPreview>(challenge.transform, "Location", config.Challenges.Max(c => c.Challenges.Length),
@@ -111,18 +121,28 @@ static class LobbyScene
         Build.Wire(bonus.FullscreenButton, bonus.OnFullscreen, 0, 0, Build.Width, Build.Height);
 
         var upgrade = Build.Dialog<UpgradeDialog>(canvas);
-        upgrade.Panels = Build.Many<UIUpgradePanel>(upgrade.transform, "Upgrade", config.UpgradesConfig.Length, (p, i) =>
+        // The hint's entry only times its button in a level: the dialog has no panel for it.
+        var upgrades = config.UpgradesConfig.Where(u => u.Name != JourneyResourceName.Hint).ToArray();
+        upgrade.Panels = Build.Many<UIUpgradePanel>(upgrade.transform, "Upgrade", upgrades.Length, (p, i) =>
         {
-            p.ResourceName = config.UpgradesConfig[i].Name;
+            p.ResourceName = upgrades[i].Name;
             Build.Wire(p.BuyButton, p.OnBuy, -480 + 160 * i, 0, 140, 80);
         });
-        Build.Dialog<OptionsDialog>(canvas);
+        Build.Button(upgrade.transform, "Close", upgrade.OnClose, 560, 300, 80, 80);
+        var options = Build.Dialog<OptionsDialog>(canvas);
+        Build.Wire(options.SoundToggle.Button, options.OnSound, -200, 0);
+        Build.Wire(options.MusicToggle.Button, options.OnMusic, 200, 0);
+        Build.Button(options.transform, "Close", options.OnClose, 560, 300, 80, 80);
+        var comingSoon = Build.Dialog<CoomingSoonDialog>(canvas);
+        Build.Button(comingSoon.transform, "Info", comingSoon.OnInfo, 0, -200);
+        Build.Button(comingSoon.transform, "Close", comingSoon.OnClose, 560, 300, 80, 80);
         Build.Dialog<SaleDialog>(canvas);
         Build.Dialog<VipSubscriptionDialog>(canvas);
         Build.Dialog<VipDetectiveCaseDialog>(canvas);
         var tutorial = Build.Dialog<TutorialDialog>(canvas);
         tutorial.Tutorials = Enumerable.Range(0, (int)TutorialName.Completed + 1).Select(i => Build.Object(((TutorialName)i).ToString(), tutorial.transform)).ToArray();
         Build.Button(tutorial.transform, "Next", tutorial.OnNext, 0, -200);
-        Build.Dialog<Tutorial_Safe>(canvas);
+        var safe = Build.Dialog<Tutorial_Safe>(canvas);
+        Build.Button(safe.transform, "Close", safe.OnClose, 560, 300, 80, 80);
     }
 }

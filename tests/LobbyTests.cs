@@ -1,0 +1,234 @@
+using System;
+using System.IO;
+using System.Linq;
+using StubEngine;
+using UnityEngine;
+using Xunit;
+
+// The lobby's jobs through the player: the map, the level dialog and its boosters, upgrades,
+// options, coming soon, the journey award and the top bar's counters, the back key, the rate
+// prompt and the tutorials, on a fresh profile or on a played one saved through Profile.
+public class LobbyTests
+{
+    /// <summary>The lobby of a fresh profile, or of one that a first run prepared and saved.</summary>
+    static GamePlayer Lobby(Action<ProfileData> played = null, float wait = 3)
+    {
+        string save = Path.Combine(Path.GetTempPath(), "lobby-tests-" + Guid.NewGuid().ToString("N"));
+        var player = new GamePlayer(save);
+        player.Start("Loader");
+        player.Execute("wait 3");
+        if (played == null) return player;
+        played(Profile.Data);
+        Profile.Save();
+        player = new GamePlayer(save);
+        player.Start("Loader");
+        player.Execute("wait " + wait);
+        return player;
+    }
+
+    /// <summary>Each level below level won with 1 to 3 stars, level reached; the tutorials at the given step.</summary>
+    static Action<ProfileData> Reached(int level, TutorialName tutorial = TutorialName.Completed, Action<ProfileData> more = null)
+    {
+        return data =>
+        {
+            for (int i = 0; i <= level; i++)
+            {
+                data.Levels[i].Unlocked = true;
+                data.Levels[i].Stars = i < level ? 1 + i % 3 : 0;
+            }
+            data.Level = level;
+            data.Tutorial = tutorial;
+            data.TutorialSafe = true;
+            if (more != null) more(data);
+        };
+    }
+
+    static void Play(GamePlayer player, int level)
+    {
+        player.Execute("call UILevelButton[" + level + "].OnClick");
+        player.Execute("call LevelDialog.OnPlay");
+        player.Execute("wait 2");
+        player.Execute("call StartDialog.OnPlay");
+        player.Execute("wait 1");
+    }
+
+    /// <summary>Plays the level and taps each item that it asks for, at its place in the location's layout.</summary>
+    static void Win(GamePlayer player, int level)
+    {
+        Play(player, level);
+        var location = XML.LoadFromFile<PhotoshopHog>(Path.Combine(Host.DataFolder, "Locations", DataBase.MetagameConfig.Levels[level].LocationID + ".xml"));
+        while (HogScene.Instance.UIItems.Any(i => i != null))
+        {
+            string id = HogScene.Instance.UIItems.First(i => i != null).ID;
+            PhotoshopHog.Layer image = location.Groups.Single(g => g.Name == id).Layers[0];
+            player.Execute(FormattableString.Invariant($"tap {image.X + image.Width / 2} {location.Height - image.Y - image.Height / 2}"));
+        }
+        player.Execute("wait 3");
+        player.Execute("call ResultDialog.OnSkip");
+        player.Execute("call ResultDialog.OnOK");
+    }
+
+    static float ScreenX(Component c)
+    {
+        return Camera.main.WorldToScreenPoint(c.transform.position).x;
+    }
+
+    [Fact]
+    public void TheMapShowsEachLevelsStarsAndLockAndScrollsTheCloudsAndBackToThePlayer()
+    {
+        var player = Lobby(Reached(7));
+        LobbyDialog lobby = LobbyDialog.Instance;
+        UILevelButton won = lobby.LevelButtons[1], current = lobby.LevelButtons[7], locked = lobby.LevelButtons[8];
+        Assert.Equal(new[] { won.Star, won.Star, won.DisabledStar }, won.Stars.Select(s => s.sprite));
+        Assert.False(current.Lock.activeSelf);
+        Assert.True(locked.Lock.activeSelf);
+        Assert.Equal(Screen.width / 2f, ScreenX(lobby.PlayerMarker), 0);
+        Assert.Equal(ScreenX(current), ScreenX(lobby.PlayerMarker), 0);
+
+        player.Execute("drag 1100 300 200 300");
+        Assert.True(ScreenX(lobby.PlayerMarker) < 0);
+        float move = lobby.CloudsParalax * lobby.Scroll.horizontalNormalizedPosition * lobby.Scroll.content.sizeDelta.x;
+        int index = (int)(move / lobby.CloudsDelta);
+        Assert.Equal(lobby.CloudsDelta * index - move, lobby.Clouds[index % 2].anchoredPosition.x, 1);
+        Assert.Equal(lobby.CloudsDelta * (index + 1) - move, lobby.Clouds[1 - index % 2].anchoredPosition.x, 1);
+
+        player.Execute("call LobbyDialog.OnPlayer");
+        player.Execute("wait 2");
+        Assert.Equal(Screen.width / 2f, ScreenX(lobby.PlayerMarker), 0);
+    }
+
+    [Fact]
+    public void ChallengeButtonsAskForStarsAndOpenWithThemClosingTheSafeHint()
+    {
+        var player = Lobby(Reached(3, more: d => { d.TutorialSafe = false; d.SetResourceAmount(JourneyResourceName.Star, 4); }));
+        Assert.Contains("Tutorial_Safe", player.Execute("show"));
+        Assert.True(Profile.Data.TutorialSafe);
+
+        player.Execute("call UIChallengeButton[1].OnClick");
+        Assert.Contains("Message: Not enough stars", player.Execute("show"));
+        player.Execute("call MessageBoxDialog.OnOK");
+
+        player.Execute("call UIChallengeButton[0].OnClick");
+        player.Execute("wait 3");
+        Assert.Equal(ChallengeState.Unlocked, Profile.Data.Challenges[0].State);
+        Assert.Equal(1, Profile.Stars);
+        string screen = player.Execute("show");
+        Assert.Contains("StarsCount: 1", screen);
+        Assert.DoesNotContain("Tutorial_Safe", screen);
+
+        player.Execute("call UIChallengeButton[0].OnClick");
+        Assert.Contains("ChallengeDialog\n  Title: Challenge", player.Execute("show"));
+    }
+
+    [Fact]
+    public void AWonChallengesSafeOpensGivingTheJourneyAwardThatTheTopBarCounts()
+    {
+        var player = Lobby(Reached(3, more: d => d.Challenges[0].State = ChallengeState.GiveReward), 1);
+        // The safe opens a second after the lobby shows; the award shows for its clip.
+        Assert.Equal(ChallengeState.GiveReward, Profile.Data.Challenges[0].State);
+        int gems = Profile.Gems;
+        UIJourneyAward award = LobbyDialog.Instance.Award;
+        player.Execute("wait 1.2");
+        Assert.True(award.gameObject.activeSelf);
+        Assert.Equal(LobbyDialog.Instance.ChallengeButtons[0].transform.position, award.transform.position);
+
+        JourneyAwardConfig config = DataBase.MetagameConfig.AwardConfig;
+        Assert.Equal(ChallengeState.Completed, Profile.Data.Challenges[0].State);
+        Assert.InRange(Profile.Gems - gems, config.ChallengeGemsMin, config.ChallengeGemsMax);
+        Assert.Contains("GemsCount: " + Profile.Gems, player.Execute("show"));
+        Assert.Contains(award.Res1.sprite.name, config.Boosters.Select(b => "Resource" + (int)b));
+        player.Execute("wait 1");
+        Assert.False(award.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void BackAsksToExitOnlyWhenNothingElseIsOpen()
+    {
+        var player = Lobby();
+        player.Execute("key Escape");
+        Assert.False(MessageBoxDialog.Instance.IsVisible);
+
+        player = Lobby(Reached(2));
+        player.Execute("call UILevelButton[2].OnClick");
+        player.Execute("key Escape");
+        player.Execute("wait 1");
+        Assert.False(MessageBoxDialog.Instance.IsVisible);
+        Assert.False(LevelDialog.Instance.IsVisible);
+
+        player.Execute("key Escape");
+        Assert.Contains("Title: Exit", player.Execute("show"));
+        Profile.Data.Levels[2].Stars = 2;
+        player.Execute("call MessageBoxDialog.OnOK");
+        Assert.True(Host.QuitRequested);
+        Assert.Contains("<Stars>2</Stars>", PlayerPrefs.GetString("ProfileData", ""));
+    }
+
+    [Fact]
+    public void AWinMovesTheMarkerOnAndTheConfiguredLevelsWinAsksForARating()
+    {
+        var player = Lobby(Reached(8));
+        Win(player, 8);
+        player.Execute("wait 1");
+        LobbyDialog lobby = LobbyDialog.Instance;
+        Assert.Equal(9, Profile.Data.Level);
+        Assert.Equal(ScreenX(lobby.LevelButtons[8]), ScreenX(lobby.PlayerMarker), 0);
+        player.Execute("wait 3");
+        Assert.Equal(ScreenX(lobby.LevelButtons[9]), ScreenX(lobby.PlayerMarker), 0);
+        Assert.False(MessageBoxDialog.Instance.IsVisible);
+
+        Win(player, 9);
+        player.Execute("wait 1");
+        Assert.Contains("Title: Rate us", player.Execute("show"));
+        lobby = LobbyDialog.Instance;
+        Assert.Equal(ScreenX(lobby.LevelButtons[10]), ScreenX(lobby.PlayerMarker), 0);
+        player.Execute("call MessageBoxDialog.OnOK");
+        Assert.True(Profile.Data.Rated);
+        Assert.Contains("https://play.google.com/store/apps/details?id=com.example.hidden", Host.OpenedUrls);
+    }
+
+    [Fact]
+    public void AFreshProfilesTutorialLeadsIntoTheFirstLevelAndMovesOnAsThePlayerDoesEachStep()
+    {
+        var player = Lobby();
+        Assert.Contains("TutorialDialog\n  Message: Tap the first case on the map to begin.", player.Execute("show"));
+        player.Execute("call UILevelButton[0].OnClick");
+        Assert.Equal(TutorialName.FirstPlay, Profile.Data.Tutorial);
+        Assert.True(LevelDialog.Instance.IsVisible);
+        Assert.False(TutorialDialog.Instance.IsVisible);
+
+        player.Execute("call LevelDialog.OnPlay");
+        player.Execute("wait 2");
+        player.Execute("call StartDialog.OnPlay");
+        player.Execute("wait 1");
+        Assert.Contains("Message: Welcome, detective!", player.Execute("show"));
+        Assert.Equal("guitar", HogScene.Instance.UIItems[0].ID);
+        player.Execute("call TutorialDialog.OnNext");
+        player.Execute("call TutorialDialog.OnNext");
+        Assert.Contains("Message: Stuck? Use a hint.", player.Execute("show"));
+        Assert.Contains("Timer: 2:00", player.Execute("wait 2") + player.Execute("show"));
+
+        int hints = Profile.Hints;
+        player.Execute("call UICooldownButton[0].OnClick");
+        Assert.Equal(TutorialName.Booster, Profile.Data.Tutorial);
+        Assert.False(TutorialDialog.Instance.IsVisible);
+        Assert.Equal(hints - 1, Profile.Hints);
+    }
+
+    [Fact]
+    public void APlayedProfileIsTaughtTheDecoderOnItsLevelAndThenHasItThere()
+    {
+        var player = Lobby(Reached(Globals.DecoderLevel, TutorialName.AnagramAbout));
+        Play(player, Globals.DecoderLevel);
+        Assert.Contains("Message: In this scene the names are shuffled.", player.Execute("show"));
+        UICooldownButton decoder = GameHogDialog.Instance.Layout.DecoderButton;
+        Assert.False(decoder.Button.interactable);
+
+        player.Execute("call TutorialDialog.OnNext");
+        Assert.Contains("Message: Use the decoder to read a name.", player.Execute("show"));
+        Assert.True(decoder.Button.interactable);
+        int decoders = Profile.Data.GetResourceAmount(JourneyResourceName.Decoder);
+        player.Execute("call UICooldownButton[2].OnClick");
+        Assert.Equal(TutorialName.LightAbout, Profile.Data.Tutorial);
+        Assert.Equal(decoders - 1, Profile.Data.GetResourceAmount(JourneyResourceName.Decoder));
+    }
+}
