@@ -231,4 +231,157 @@ public class LobbyTests
         Assert.Equal(TutorialName.LightAbout, Profile.Data.Tutorial);
         Assert.Equal(decoders - 1, Profile.Data.GetResourceAmount(JourneyResourceName.Decoder));
     }
+
+    [Fact]
+    public void TheLevelDialogTeachesBoostersThatAreChosenOrBoughtForTheirPriceAndSpentInTheLevel()
+    {
+        var player = Lobby(Reached(4, TutorialName.Booster, d =>
+        {
+            d.SetResourceAmount(JourneyResourceName.Resistor, 0);
+            d.SetResourceAmount(JourneyResourceName.MaxMultiplier, 0);
+            d.SetResourceAmount(JourneyResourceName.Gem, 30);
+        }));
+        player.Execute("call UILevelButton[2].OnClick");
+        player.Execute("wait 1");
+        Assert.Contains("TutorialDialog\n  Message: Boosters help you score more.", player.Execute("show"));
+        player.Execute("call TutorialDialog.OnNext");
+        Assert.Equal(TutorialName.Upgrade, Profile.Data.Tutorial);
+        player.Execute("call LevelDialog.OnInfo");
+        player.Execute("wait 1");
+        Assert.Contains("AboutBoosterDialog\n  Title: Boosters\n  Title: Resistor", player.Execute("show"));
+        player.Execute("call AboutBoosterDialog.OnClose");
+        player.Execute("wait 1");
+        Assert.False(AboutBoosterDialog.Instance.IsVisible);
+
+        player.Execute("call UIBoosterButton[2].OnClick");
+        player.Execute("call UIBoosterButton[0].OnClick");
+        Assert.Contains("ResourcePanel\n  Title: Resistor\n  Description: Mistakes cost 1 less\n  Count: 5\n  Cost: <sprite=4>20", player.Execute("show"));
+        player.Execute("call ResourcePanel.OnBuy");
+        Assert.Equal(10, Profile.Gems);
+        Assert.Equal(5, Profile.Data.GetResourceAmount(JourneyResourceName.Resistor));
+        player.Execute("call UIBoosterButton[1].OnClick");
+        player.Execute("call ResourcePanel.OnBuy");
+        Assert.Contains("ShopPanel", player.Execute("show"));
+        Assert.Equal(0, Profile.Data.GetResourceAmount(JourneyResourceName.MaxMultiplier));
+        player.Execute("call ShopPanel.OnClose");
+
+        player.Execute("call LevelDialog.OnPlay");
+        player.Execute("wait 2");
+        Assert.Equal(SceneName.Hog, Host.ActiveScene);
+        player.Execute("call StartDialog.OnPlay");
+        Assert.Equal(4, Profile.Data.GetResourceAmount(JourneyResourceName.Resistor));
+        Assert.Equal(0, Profile.Data.GetResourceAmount(JourneyResourceName.StartMultiplier));
+    }
+
+    [Fact]
+    public void BoostersStayLockedBelowTheirLevel()
+    {
+        var player = Lobby(Reached(2));
+        player.Execute("call UILevelButton[2].OnClick");
+        player.Execute("call UIBoosterButton[0].OnClick");
+        Assert.Contains("Message: Boosters open at level 5", player.Execute("show"));
+        Assert.False(GameOptions.UsedResources[(int)JourneyResourceName.Resistor]);
+    }
+
+    [Fact]
+    public void UpgradesArePaidInCoinsUpToTheirMaximumAndTheTutorialLeadsToThem()
+    {
+        var player = Lobby(Reached(5, TutorialName.Upgrade, d => d.SetResourceAmount(JourneyResourceName.Coin, 1700)));
+        Assert.Contains("TutorialDialog\n  Message: Upgrade your tools with coins.", player.Execute("show"));
+        player.Execute("call UIUpgradeButton.OnUpgrage");
+        Assert.True(UpgradeDialog.Instance.IsVisible);
+        Assert.False(TutorialDialog.Instance.IsVisible);
+        Assert.Equal(TutorialName.Compass, Profile.Data.Tutorial);
+
+        UIUpgradePanel panel = UpgradeDialog.Instance.Panels[0];
+        UpgradeConfig config = DataBase.MetagameConfig.GetUpgradeConfig(panel.ResourceName);
+        player.Execute("call UIUpgradePanel[0].OnBuy");
+        player.Execute("call UIUpgradePanel[0].OnBuy");
+        Assert.Equal(config.Upgrades.Length - 1, Profile.Data.GetResourceUpgrade(panel.ResourceName));
+        Assert.Equal(1700 - config.GetCost(1) - config.GetCost(2), Profile.Coins);
+        Assert.False(panel.BuyButton.activeSelf);
+        Assert.True(panel.MaxUpgrade.activeSelf);
+        Assert.Contains("CoinsCount: " + Profile.Coins, player.Execute("show"));
+
+        UIUpgradePanel next = UpgradeDialog.Instance.Panels[1];
+        player.Execute("call UIUpgradePanel[1].OnBuy");
+        Assert.Equal(0, Profile.Data.GetResourceUpgrade(next.ResourceName));
+        Assert.Equal(1700 - config.GetCost(1) - config.GetCost(2), Profile.Coins);
+        Assert.Contains("ShopPanel", player.Execute("show"));
+    }
+
+    [Fact]
+    public void AHelpersUpgradedCooldownHoldsItOffAfterEachUse()
+    {
+        var player = Lobby(Reached(1, more: d => d.SetResourceUpgrade(JourneyResourceName.Compass, 2)));
+        Play(player, 0);
+        UICooldownButton compass = GameHogDialog.Instance.Layout.CompassButton;
+        float cooldown = DataBase.MetagameConfig.GetUpgradeConfig(JourneyResourceName.Compass).GetValue(2);
+        player.Execute("call UICooldownButton[1].OnClick");
+        Assert.False(compass.Button.interactable);
+        Assert.True(GameHogDialog.Instance.Compass.gameObject.activeSelf);
+        player.Execute("wait " + (cooldown - 0.5f));
+        Assert.False(compass.Button.interactable);
+        player.Execute("wait 1");
+        Assert.True(compass.Button.interactable);
+        Assert.False(GameHogDialog.Instance.Compass.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void OptionsTurnTheProfilesMusicAndSoundOffAndOn()
+    {
+        var player = Lobby(Reached(1));
+        player.Execute("call LobbyDialog.OnOptions");
+        OptionsDialog options = OptionsDialog.Instance;
+        Assert.True(options.MusicToggle.IsChecked && options.SoundToggle.IsChecked);
+        player.Execute("call OptionsDialog.OnMusic");
+        player.Execute("call OptionsDialog.OnSound");
+        Assert.False(Profile.Music || Profile.Sound);
+        Assert.False(options.MusicToggle.IsChecked || options.SoundToggle.IsChecked);
+        Assert.False(Music.Instance.BackgroundAudioSource.isPlaying);
+        player.Execute("wait 2");
+        player.Execute("call OptionsDialog.OnClose");
+        Assert.False(Sound.Instance.GetComponent<AudioSource>().isPlaying);
+
+        player.Execute("call LobbyDialog.OnOptions");
+        Assert.False(options.SoundToggle.IsChecked);
+        player.Execute("call OptionsDialog.OnSound");
+        Assert.True(Profile.Sound && options.SoundToggle.IsChecked);
+        player.Execute("call OptionsDialog.OnClose");
+        Assert.True(Sound.Instance.GetComponent<AudioSource>().isPlaying);
+    }
+
+    [Fact]
+    public void ComingSoonOpensOnceTheLastLevelIsReached()
+    {
+        Lobby();
+        Assert.False(Host.FindAll<UICoomingSoonButton>()[0].Btn.interactable);
+
+        var player = Lobby(Reached(DataBase.MetagameConfig.Levels.Length - 1));
+        player.Execute("call UICoomingSoonButton.OnClick");
+        Assert.Contains("CoomingSoonDialog\n  Title: Coming soon", player.Execute("show"));
+        player.Execute("call CoomingSoonDialog.OnInfo");
+        Assert.Equal("http://games.example/ds/install.html", Host.OpenedUrls.Last());
+        player.Execute("call CoomingSoonDialog.OnClose");
+        player.Execute("wait 1");
+        Assert.False(CoomingSoonDialog.Instance.IsVisible);
+    }
+
+    [Fact]
+    public void TheMenuHidesAndShowsARunningSaleAndTheMetagameLeavesTheLobby()
+    {
+        var player = Lobby(Reached(1, more: d => { d.SaleData.SaleID = "sale"; d.SaleData.Timer = 3600; }));
+        UISaleButton sale = LobbyDialog.Instance.SaleButton;
+        Assert.True(sale.gameObject.activeSelf);
+        player.Execute("call LobbyDialog.OnMenu");
+        player.Execute("wait 1");
+        Assert.False(sale.gameObject.activeSelf);
+        player.Execute("call LobbyDialog.OnMenu");
+        Assert.True(sale.gameObject.activeSelf);
+
+        player.Execute("call LobbyDialog.OnMetagame");
+        player.Execute("wait 1");
+        Assert.False(LobbyDialog.Instance.IsVisible);
+        Assert.True(BlackDialog.Instance.IsVisible);
+    }
 }

@@ -42,13 +42,13 @@ static class LobbyScene
         {
             Build.Place(b.transform, 200 + Step * i, i % 2 == 0 ? -80 : 80, 120, 120);
             Build.Wire(b.Button, b.OnClick, 0, 0, 120, 120);
-            b.Stars = Build.Many<Image>(b.transform, "Star", 3);
+            b.Stars = Build.Many<Image>(b.transform, "Star", 3, (s, k) => Build.Place(s.transform, -40 + 40 * k, -80, 36, 36));
         });
         lobby.ChallengeButtons = Build.Many<UIChallengeButton>(content, "Challenge", config.Challenges.Length, (b, i) =>
         {
             Build.Place(b.transform, 350 + Step * (3 + 4 * i), 240, 140, 140);
             Build.Wire(b.Button, b.OnClick, 0, 0, 140, 140);
-            b.Frames = Build.Many<Image>(b.transform, "Frame", 3);
+            b.Frames = Build.Many<Image>(b.transform, "Frame", 3, (f, k) => f.raycastTarget = false);
             b.GroundSprites = Build.Assets<Sprite>("Ground", 2);
             b.Anim.Anim.AddClip(new AnimationClip { name = "safe_opening" }, "safe_opening");
         });
