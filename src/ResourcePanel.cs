@@ -68,12 +68,13 @@ public class ResourcePanel : TopDialogPanel
 		{
 			Profile.ChangeCoins(-config.CoinCost, "resource", _Name.ToString());
 		}
-		Profile.GiveGameResource(_Name, config.CountGemsOrCoins, "resource");
-
+		// Chosen before it is given, so the booster's button redraws as chosen.
 		if (_Select)
 		{
 			GameOptions.UsedResources[(int)_Name] = true;
 		}
+
+		Profile.GiveGameResource(_Name, config.CountGemsOrCoins, "resource");
 
 		CloseDialog();
 	}

@@ -134,19 +134,14 @@ public class TutorialDialog : Dialog
 		if (game != null)
 		{
 			game.TutorialHintEvent = step == TutorialState.HintExample1 ? new Action(MoveOn) : null;
-			game.TutorialCompassEvent = Unlock(step, TutorialState.CompassExample, game.CommonLayout.CompassButton);
-			game.TutorialDecoderEvent = Unlock(step, TutorialState.Decoder4, game.CommonLayout.DecoderButton);
-			game.TutorialLightEvent = Unlock(step, TutorialState.Flashlight4, game.CommonLayout.LightButton);
+			game.TutorialCompassEvent = step == TutorialState.CompassExample ? Unlock(game.CommonLayout.CompassButton) : null;
+			game.TutorialDecoderEvent = step == TutorialState.Decoder4 ? Unlock(game.CommonLayout.DecoderButton) : null;
+			game.TutorialLightEvent = step == TutorialState.Flashlight4 ? Unlock(game.CommonLayout.LightButton) : null;
 		}
 	}
 
-	private Action Unlock(TutorialName step, TutorialName helperStep, UICooldownButton helper)
+	private Action Unlock(UICooldownButton helper)
 	{
-		if (step != helperStep || helper == null)
-		{
-			return null;
-		}
-
 		helper.SetupTutorial();
 		return MoveOn;
 	}

@@ -259,6 +259,7 @@ public class LobbyTests
         player.Execute("call ResourcePanel.OnBuy");
         Assert.Equal(10, Profile.Gems);
         Assert.Equal(5, Profile.Data.GetResourceAmount(JourneyResourceName.Resistor));
+        Assert.True(LevelDialog.Instance.Buttons[0].Check.gameObject.activeSelf);
         player.Execute("call UIBoosterButton[1].OnClick");
         player.Execute("call ResourcePanel.OnBuy");
         Assert.Contains("ShopPanel", player.Execute("show"));
