@@ -131,6 +131,14 @@ public class GamePlayer
                 _Out.AppendLine("  " + input.name + ": [" + input.text + "]");
             foreach (UIItemControl item in window.GetComponentsInChildren<UIItemControl>().Where(i => i.Icon.enabled && i.Icon.sprite != null))
                 _Out.AppendLine("  " + item.name + ": <" + item.Icon.sprite.name + ">");
+            foreach (HogWorld world in Pictures(window))
+                _Out.AppendLine("  " + world.name + ":" + string.Concat(world.Groups
+                    .Where(g => g.GroupType == PhotoshopHog.GroupType.Item && g.gameObject.activeSelf && g.GetLayer(PhotoshopHog.LayerType.Image).activeSelf)
+                    .Select(g => " " + g.name + " " + At(world.CameraWorld.WorldToScreenPoint(g.Position)) + ";")));
+            foreach (GameCardsCard card in window.GetComponentsInChildren<GameCardsCard>().Where(c => !c.BackPanel.activeSelf))
+                _Out.AppendLine("  " + card.name + ": <" + card.Front.sprite.name + ">");
+            foreach (GameMozaicCard piece in window.GetComponentsInChildren<GameMozaicCard>())
+                _Out.AppendLine("  " + piece.name + ": piece " + piece.Index + " " + At(piece.RT.ScreenRect(Camera.main).center));
             foreach (Button button in window.GetComponentsInChildren<Button>())
             {
                 Vector2 at = ((RectTransform)button.transform).ScreenRect(Camera.main).center;
@@ -138,6 +146,18 @@ public class GamePlayer
                     button.transform.parent.name, button.name, at.x, at.y, button.interactable ? "" : " (off)"));
             }
         }
+    }
+
+    static string At(Vector2 point)
+    {
+        return string.Format(CultureInfo.InvariantCulture, "at {0:0} {1:0}", point.x, point.y);
+    }
+
+    /// <summary>The pictures whose items a person looks for: both of a differences game, the one of a pairs game.</summary>
+    static HogWorld[] Pictures(MonoBehaviour window)
+    {
+        if (window is GameDifferencesDialog) return new[] { HogScene.Instance.World, HogScene.Instance.World2 };
+        return window is GameHogDialog && HogScene.Instance != null && HogScene.Instance.Pairs ? new[] { HogScene.Instance.World } : new HogWorld[0];
     }
 
     static bool IsWindow(MonoBehaviour behaviour)

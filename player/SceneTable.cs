@@ -12,6 +12,7 @@ public static class SceneTable
         Host.RegisterScene(SceneName.GameLoader, HogSceneBuilder.CreateGameLoader);
         Host.RegisterScene(SceneName.Hog, HogSceneBuilder.Create);
         LocationScene.Register();
+        Host.RegisterScene(SceneName.Challenge, ModesSceneBuilder.CreateChallenge);
         Host.RegisterScene("WebServicesTest", WebServicesTestScene.Build);
     }
 }

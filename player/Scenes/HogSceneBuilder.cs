@@ -29,8 +29,10 @@ static class HogSceneBuilder
         var canvas = Build.Canvas();
         api.CanvasRect = (RectTransform)canvas;
         Build.CommonDialogs(canvas);
+        ModesSceneBuilder.Create(canvas, api);
         Game(canvas, api);
         Dialogs(canvas);
+        ModesSceneBuilder.ChallengeEnds(canvas);
         LobbyScene.Top(canvas);
         var tutorial = Build.Dialog<TutorialDialog>(canvas);
         tutorial.Tutorials = new GameObject[0];

@@ -37,6 +37,7 @@ static class LocationScene
     {
         var world = Build.Object(name).AddComponent<HogWorld>();
         world.Pairs = world.PairsMode = layout.Pairs;
+        world.BackSprite = Resources.Load<Sprite>(layout.Name);
         world.Groups = new List<HogGroup>();
         foreach (PhotoshopHog.Group data in layout.Groups)
         {
