@@ -14,6 +14,7 @@ public static class SceneTable
         LocationScene.Register();
         Host.RegisterScene(SceneName.Fortune, FortuneScene.Create);
         Host.RegisterScene(SceneName.ProfileLoader, ProfileLoaderScene.Create);
+        Host.RegisterScene(SceneName.Challenge, ModesSceneBuilder.CreateChallenge);
         Host.RegisterScene("WebServicesTest", WebServicesTestScene.Build);
     }
 }
