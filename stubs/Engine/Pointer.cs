@@ -38,19 +38,29 @@ namespace StubEngine
 
         static bool Live(Component c) => !c.destroyed && (!(c is Behaviour b) || b.isActiveAndEnabled);
 
-        // The topmost (last drawn) active object under the point that has a raycast-target graphic or a handler.
+        // The topmost (last drawn) active object under the point that has a raycast-target graphic, or a
+        // handler where it has no graphic at all; nothing under a canvas whose GraphicRaycaster is off.
         internal static GameObject Raycast(Vector2 point, Camera cam)
         {
             GameObject hit = null;
             foreach (var go in Runtime.All())
             {
-                if (!go.activeInHierarchy) continue;
-                bool target = false;
+                if (!go.activeInHierarchy || RaycasterOff(go.transform)) continue;
+                bool target = false, graphic = false;
                 foreach (var c in go.components)
-                    if (Live(c) && (c is Graphic g ? g.raycastTarget && g.Raycast(point, cam) : Handles(c))) target = true;
+                    if (c is Graphic g && Live(c)) { graphic = true; if (g.raycastTarget && g.Raycast(point, cam)) target = true; }
+                if (!graphic) foreach (var c in go.components) if (Live(c) && Handles(c)) target = true;
                 if (target && ((RectTransform)go.transform).ScreenRect(cam).Contains(point)) hit = go;
             }
             return hit;
+        }
+
+        static bool RaycasterOff(Transform t)
+        {
+            for (; t != null; t = t.parent)
+                foreach (var c in t.gameObject.components)
+                    if (c is GraphicRaycaster r && !r.enabled) return true;
+            return false;
         }
 
         static GameObject Handler<T>(GameObject go)
