@@ -3,13 +3,15 @@ using UnityEngine;
 using UnityEngine.UI;
 
 // The web-services test scene: WebServicesTest, the WebServicesManager with the five service
-// providers, the avatar and sign-in managers, a camera, and the six test screens. AddComponent fills
+// providers, the config, the avatar and sign-in managers, a camera, and the six test screens. AddComponent fills
 // each screen's input fields, dropdowns, image and info text with child objects named after the fields.
 static class WebServicesTestScene
 {
     internal static void Build()
     {
         new GameObject("WebServicesTest").AddComponent<WebServicesTest>();
+        // WebServicesTest.Start initialises the profile, which reads the config.
+        new GameObject("DataBase").AddComponent<DataBase>().MetagameConfig_ = global::Build.Data<MetagameConfig>("MetagameConfig.json");
         var services = new GameObject("WebServicesManager");
         services.AddComponent<UserServiceApiProvider>();
         services.AddComponent<LobbyServiceApiProvider>();
