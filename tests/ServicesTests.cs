@@ -60,6 +60,9 @@ public class ServicesTests : IClassFixture<WebServicesTests.Server>, IDisposable
     static string Win(GamePlayer player, int level = 0)
     {
         string log = Do(player, "call UILevelButton[" + level + "].OnClick", "call LevelDialog.OnPlay", "wait 2", "call StartDialog.OnPlay", "wait 1");
+        // Past the first level's tutorial, whose steps cover the picture (LobbyTests plays them).
+        Profile.Data.Tutorial = TutorialName.Completed;
+        player.Execute("call TutorialDialog.OnNext");
         for (int found = 0; found < HogScene.Instance.TotalItems; found++)
             HogLevelTests.Find(player, HogLevelTests.NextItem());
         return log + Do(player, "wait 3", "call ResultDialog.OnSkip");

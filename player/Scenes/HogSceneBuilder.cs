@@ -36,6 +36,8 @@ static class HogSceneBuilder
         LobbyScene.Top(canvas);
         var tutorial = Build.Dialog<TutorialDialog>(canvas);
         tutorial.Tutorials = new GameObject[0];
+        // A step covers the picture, which stands still with the clock, and leaves the item bar and helper buttons free.
+        Build.Object("Cover", tutorial.transform, 0, 60, Build.Width, Build.Height - 120).AddComponent<Image>();
         Build.Button(tutorial.transform, "Next", tutorial.OnNext, 0, -200);
     }
 
@@ -75,8 +77,10 @@ static class HogSceneBuilder
     static void Layout(GameHogLayout layout, Camera world)
     {
         Build.Place(layout.transform, 0, 0, Build.Width, Build.Height);
-        // The play area's right edge sits on its parent's anchor, as a stretched area with no inset.
+        // The play area's right edge sits on its parent's anchor, as a stretched area with no inset;
+        // drawn first, under the slots and helper buttons.
         var edge = Build.Object("RightEdge", layout.transform, Build.Width / 2, 0, 0, 0);
+        edge.transform.SetSiblingIndex(0);
         var controller = layout.Controller;
         controller.transform.SetParent(edge.transform, false);
         controller.RT = (RectTransform)controller.transform;

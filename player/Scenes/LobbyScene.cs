@@ -131,6 +131,7 @@ static class LobbyScene
         });
         bonus.ResourceSprite = Build.Assets<Sprite>("Resource", (int)JourneyResourceName.Count);
         Build.Wire(bonus.FullscreenButton, bonus.OnFullscreen, 0, 0, Build.Width, Build.Height);
+        bonus.FullscreenButton.transform.SetAsLastSibling(); // over the gifts: a tap anywhere takes the one picked
         Build.Button(bonus.transform, "Close", bonus.OnClose, 560, 300, 80, 80);
 
         var upgrade = Build.Dialog<UpgradeDialog>(canvas);
