@@ -37,6 +37,10 @@ public class GamePlayer
                 if (!field.IsInitOnly && !field.IsLiteral && !type.ContainsGenericParameters
                     && (typeof(Delegate).IsAssignableFrom(field.FieldType) || field.FieldType == type && !type.IsValueType))
                     field.SetValue(null, null);
+        // So is the session state of a level or challenge that GameOptions keeps (its one-shot flags among it).
+        foreach (FieldInfo field in typeof(GameOptions).GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+            if (field.GetValue(null) is Array array) Array.Clear(array);
+            else field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
     }
 
     public void Start(string scene)
