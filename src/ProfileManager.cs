@@ -398,7 +398,7 @@ public class ProfileManager : MonoBehaviour
 		_Service.UserProgressTimestampErrorEvent -= UserProgressTimestampErrorHandler;
 	
 		// Если новый аккаунт или версия сохраненного профиля новее
-		if (_NewAccount && time > 0 || time > Profile.Data.TimestampServer) {
+		if (_NewAccount || time > Profile.Data.TimestampServer) {
 			LoadFromServer();		
 		} else {		
 			SaveToServer();

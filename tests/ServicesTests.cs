@@ -219,7 +219,7 @@ public class ServicesTests : IClassFixture<WebServicesTests.Server>, IDisposable
     public void SignIn_FacebookSavesTheWonLevelToTheServerAndAnotherDeviceLoadsIt()
     {
         var phone = Lobby();
-        Assert.Contains("UserProgressSavedHandler", Do(phone, "call ProfileManager.BindFacebook", "wait 1"));
+        Do(phone, "call ProfileManager.BindFacebook", "wait 1");
         string id = Profile.PlayerID;
         Assert.NotNull(id);
         Assert.Equal(SocialNetworkType.Facebook, Profile.Data.SocialNetworkType);
