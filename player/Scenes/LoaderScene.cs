@@ -42,19 +42,25 @@ static class LoaderScene
         go.AddComponent<FacebookManager>();
         go.AddComponent<GooglePlayGamesManager>();
         go.AddComponent<WebLeaderboardManager>();
-        var services = Build.Object("WebServicesManager", go.transform);
-        services.AddComponent<UserServiceApiProvider>();
-        services.AddComponent<LobbyServiceApiProvider>();
-        services.AddComponent<ShopServiceApiProvider>();
-        services.AddComponent<StatisticServiceApiProvider>();
-        services.AddComponent<AdminServiceApiProvider>();
-        services.AddComponent<WebServicesManager>();
+        WebServices(go.transform);
         go.AddComponent<Music>().BackgroundAudioClips = Build.Assets<AudioClip>("Music", 1);
 
         var sound = Build.Object("Sound", go.transform);
         sound.AddComponent<AudioSource>();
         sound.AddComponent<Sound>().Clips = Build.Assets<AudioClip>("Sound", (int)SoundName.Count);
         return go;
+    }
+
+    /// <summary>The WebServicesManager with the five service providers beside it.</summary>
+    internal static void WebServices(Transform parent)
+    {
+        var services = Build.Object("WebServicesManager", parent);
+        services.AddComponent<UserServiceApiProvider>();
+        services.AddComponent<LobbyServiceApiProvider>();
+        services.AddComponent<ShopServiceApiProvider>();
+        services.AddComponent<StatisticServiceApiProvider>();
+        services.AddComponent<AdminServiceApiProvider>();
+        services.AddComponent<WebServicesManager>();
     }
 
     [Serializable]

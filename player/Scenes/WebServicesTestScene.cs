@@ -12,13 +12,7 @@ static class WebServicesTestScene
         new GameObject("WebServicesTest").AddComponent<WebServicesTest>();
         // WebServicesTest.Start initialises the profile, which reads the config.
         new GameObject("DataBase").AddComponent<DataBase>().MetagameConfig_ = global::Build.Data<MetagameConfig>("MetagameConfig.json");
-        var services = new GameObject("WebServicesManager");
-        services.AddComponent<UserServiceApiProvider>();
-        services.AddComponent<LobbyServiceApiProvider>();
-        services.AddComponent<ShopServiceApiProvider>();
-        services.AddComponent<StatisticServiceApiProvider>();
-        services.AddComponent<AdminServiceApiProvider>();
-        services.AddComponent<WebServicesManager>();
+        LoaderScene.WebServices(null);
         new GameObject("AvatarManager").AddComponent<AvatarManager>();
         new GameObject("FacebookManager").AddComponent<FacebookManager>();
         new GameObject("GooglePlayGamesManager").AddComponent<GooglePlayGamesManager>();
