@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -62,24 +61,12 @@ namespace StubEngine
             OpenedUrls.Clear();
         }
 
-        internal static IEnumerable<GameObject> Roots => Runtime.roots.ToArray();
-
         internal static List<T> FindAll<T>(bool activeOnly = true)
         {
             var list = new List<T>();
             foreach (var c in Runtime.Components(activeOnly))
                 if (c is T t) list.Add(t);
             return list;
-        }
-
-        internal static void SetField(object target, string field, object value)
-        {
-            for (var t = target.GetType(); t != null; t = t.BaseType)
-            {
-                var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (f != null) { f.SetValue(target, value); return; }
-            }
-            throw new ArgumentException($"{target.GetType().Name} has no field {field}");
         }
 
         internal static void Tap(float x, float y) => Pointer.Queue(new[] { new Vector2(x, y) });
