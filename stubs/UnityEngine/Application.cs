@@ -20,7 +20,6 @@ namespace UnityEngine
         public static SystemLanguage systemLanguage => Host.Language;
         public static string dataPath => Host.DataFolder;
         public static string streamingAssetsPath => Path.Combine(Host.DataFolder, "StreamingAssets");
-        public static string persistentDataPath => Host.PersistentDataPath;
         public static string identifier => "com.example.hiddenobjects";
         public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
         public static int targetFrameRate { get; set; } = -1;
@@ -47,7 +46,6 @@ namespace UnityEngine
         static double now;
         public static float time => (float)now;
         public static float deltaTime => Host.FrameTime;
-        public static float unscaledDeltaTime => Host.FrameTime;
         internal static int frameCount;
 
         internal static void Advance()
@@ -69,8 +67,6 @@ namespace UnityEngine
         public static Vector3 mousePosition { get; internal set; }
         public static bool multiTouchEnabled { get; set; } = true;
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
-        // Keys are pressed for one frame only.
-        public static bool GetKey(KeyCode key) => keysDown.Contains(key);
         public static float GetAxis(string axisName) => 0;
     }
 

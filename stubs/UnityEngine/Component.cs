@@ -34,6 +34,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled => m_Enabled && go.activeInHierarchy;
+        internal bool isActiveAndEnabled => m_Enabled && go.activeInHierarchy;
     }
 }

@@ -27,15 +27,7 @@ namespace UnityEngine
             return c;
         }
 
-        public void StopCoroutine(Coroutine routine) => routine?.Stop();
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var c in routines.ToArray())
-                if (c.root == routine) c.Stop();
-        }
-
-        public void StopAllCoroutines()
+        internal void StopAllCoroutines()
         {
             foreach (var c in routines.ToArray()) c.Stop();
         }
@@ -44,7 +36,6 @@ namespace UnityEngine
     public sealed class Coroutine
     {
         internal readonly MonoBehaviour owner;
-        internal readonly IEnumerator root;
         readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done;
         int resumeFrame;
@@ -54,7 +45,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
-            root = routine;
             stack.Push(routine);
         }
 

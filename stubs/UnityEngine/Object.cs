@@ -55,7 +55,7 @@ namespace UnityEngine
             go.dontDestroy = true;
         }
 
-        public static T FindObjectOfType<T>() where T : Object
+        internal static T FindObjectOfType<T>() where T : Object
         {
             foreach (var c in Runtime.Components(true))
                 if (c is T t) return t;

@@ -11,7 +11,6 @@ namespace UnityEngine
         sealed class Store
         {
             public Dictionary<string, string> Strings { get; set; } = new Dictionary<string, string>();
-            public Dictionary<string, int> Ints { get; set; } = new Dictionary<string, int>();
         }
 
         static Store store;
@@ -28,11 +27,7 @@ namespace UnityEngine
         }
 
         public static string GetString(string key, string defaultValue) => Data.Strings.TryGetValue(key, out var v) ? v : defaultValue;
-        public static void SetString(string key, string value) { Data.Ints.Remove(key); Data.Strings[key] = value; }
-        public static int GetInt(string key, int defaultValue = 0) => Data.Ints.TryGetValue(key, out var v) ? v : defaultValue;
-        public static void SetInt(string key, int value) { Data.Strings.Remove(key); Data.Ints[key] = value; }
-        public static bool HasKey(string key) => Data.Strings.ContainsKey(key) || Data.Ints.ContainsKey(key);
-        public static void DeleteKey(string key) { Data.Strings.Remove(key); Data.Ints.Remove(key); }
+        public static void SetString(string key, string value) => Data.Strings[key] = value;
 
         public static void Save()
         {

@@ -19,7 +19,7 @@ namespace UnityEngine.UI
 
     public class Button : Selectable, IPointerClickHandler
     {
-        public UnityEvent onClick { get; set; } = new UnityEvent();
+        internal UnityEvent onClick { get; set; } = new UnityEvent();
 
         void IPointerClickHandler.OnPointerClick(PointerEventData eventData)
         {
