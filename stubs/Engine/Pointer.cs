@@ -45,12 +45,12 @@ namespace StubEngine
             GameObject hit = null;
             foreach (var go in Runtime.All())
             {
-                if (!go.activeInHierarchy || RaycasterOff(go.transform)) continue;
+                if (!go.activeInHierarchy) continue;
                 bool target = false, graphic = false;
                 foreach (var c in go.components)
                     if (c is Graphic g && Live(c)) { graphic = true; if (g.raycastTarget && g.Raycast(point, cam)) target = true; }
                 if (!graphic) foreach (var c in go.components) if (Live(c) && Handles(c)) target = true;
-                if (target && ((RectTransform)go.transform).ScreenRect(cam).Contains(point)) hit = go;
+                if (target && ((RectTransform)go.transform).ScreenRect(cam).Contains(point) && !RaycasterOff(go.transform)) hit = go;
             }
             return hit;
         }
