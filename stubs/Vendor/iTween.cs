@@ -69,17 +69,10 @@ public class iTween : MonoBehaviour
     static object Lerp(object from, object to, float t)
     {
         if (from is Vector3 a3)
-        {
-            Vector3 b3 = (Vector3)to;
-            return new Vector3(a3.x + (b3.x - a3.x) * t, a3.y + (b3.y - a3.y) * t, a3.z + (b3.z - a3.z) * t);
-        }
+            return Vector3.Lerp(a3, (Vector3)to, t);
         if (from is Vector2 a2)
-        {
-            Vector2 b2 = (Vector2)to;
-            return new Vector2(a2.x + (b2.x - a2.x) * t, a2.y + (b2.y - a2.y) * t);
-        }
-        float a = Convert.ToSingle(from);
-        return a + (Convert.ToSingle(to) - a) * t;
+            return Vector2.Lerp(a2, (Vector2)to, t);
+        return Mathf.Lerp(Convert.ToSingle(from), Convert.ToSingle(to), t);
     }
 
     void Send(object target, object method, object value)
