@@ -7,14 +7,12 @@ namespace UnityEngine.UI
 {
     public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
-        internal RectTransform viewport = null;
-        internal bool horizontal = true, vertical = true;
         [NonSerialized] Vector2 lastPosition;
 
         public RectTransform content { get; set; }
         public UnityEvent<Vector2> onValueChanged { get; set; } = new UnityEvent<Vector2>();
 
-        RectTransform View => viewport != null ? viewport : (RectTransform)transform;
+        RectTransform View => (RectTransform)transform;
 
         // The content's rect in the view's local space, as (min, max).
         (Vector2 min, Vector2 max) ContentBounds()
@@ -86,8 +84,6 @@ namespace UnityEngine.UI
             Vector3 from = eventData.position - eventData.delta, to = eventData.position;
             if (cam != null) { from = cam.ScreenToWorldPoint(from); to = cam.ScreenToWorldPoint(to); }
             Vector2 d = View.InverseTransformPoint(to) - View.InverseTransformPoint(from);
-            if (!horizontal) d.x = 0;
-            if (!vertical) d.y = 0;
             MoveContent(d);
         }
 
