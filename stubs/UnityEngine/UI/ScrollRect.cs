@@ -30,9 +30,7 @@ namespace UnityEngine.UI
                 if (content == null) return 0;
                 var (min, max) = ContentBounds();
                 var view = View.rect;
-                float hidden = max.x - min.x - view.width;
-                if (hidden <= 0) return view.xMin > min.x ? 1 : 0;
-                return (view.xMin - min.x) / hidden;
+                return Normalized(min.x, max.x, view.xMin, view.width);
             }
             set
             {
@@ -51,10 +49,16 @@ namespace UnityEngine.UI
             {
                 var (min, max) = ContentBounds();
                 var view = View.rect;
-                float hidden = max.y - min.y - view.height;
-                float y = hidden <= 0 ? (view.yMin > min.y ? 1 : 0) : (view.yMin - min.y) / hidden;
-                return new Vector2(horizontalNormalizedPosition, y);
+                return new Vector2(Normalized(min.x, max.x, view.xMin, view.width), Normalized(min.y, max.y, view.yMin, view.height));
             }
+        }
+
+        // Where the view stands along one axis of the content: 0 at its start, 1 at its end.
+        static float Normalized(float min, float max, float viewMin, float viewSize)
+        {
+            float hidden = max - min - viewSize;
+            if (hidden <= 0) return viewMin > min ? 1 : 0;
+            return (viewMin - min) / hidden;
         }
 
         // Moves the content by a vector of the view's space, keeping the view inside the content.
