@@ -97,8 +97,7 @@ namespace UnityEngine
             for (int i = 0; i + 2 < triangles.Length; i += 3)
             {
                 Vector3 a = vertices[triangles[i]], b = vertices[triangles[i + 1]], c = vertices[triangles[i + 2]];
-                Vector3 u = b - a, w = c - a;
-                var f = new Vector3(u.y * w.z - u.z * w.y, u.z * w.x - u.x * w.z, u.x * w.y - u.y * w.x);
+                var f = Vector3.Cross(b - a, c - a);
                 n[triangles[i]] += f; n[triangles[i + 1]] += f; n[triangles[i + 2]] += f;
             }
             for (int i = 0; i < n.Length; i++)
