@@ -132,14 +132,22 @@ public class TopDialog : Dialog
 	{
 		base.Hide();
 
-		for (int i = 0; i < Panels.Length; ++i)
-		{
-			Panels[i].Hide();
-		}
+		HidePanels();
 
 		if (HidedEvent != null)
 		{
 			HidedEvent();
+		}
+	}
+
+	/// <summary>
+	/// Closes every open panel and leaves the bar.
+	/// </summary>
+	public void HidePanels()
+	{
+		for (int i = 0; i < Panels.Length; ++i)
+		{
+			Panels[i].Hide();
 		}
 	}
 

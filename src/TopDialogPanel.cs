@@ -37,11 +37,7 @@ public class TopDialogPanel : Dialog
 		}
 		else
 		{
-			TopDialogPanel[] panels = TopDialog.Instance.Panels;
-			for (int i = 0; i < panels.Length; ++i)
-			{
-				panels[i].Hide();
-			}
+			TopDialog.Instance.HidePanels();
 		}
 	}
 }
