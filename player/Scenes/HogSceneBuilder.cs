@@ -26,14 +26,15 @@ static class HogSceneBuilder
         api.ScorePrefab = Build.Prefab("Score");
         api.ScorePrefab.AddComponent<ScoreCounterComponent>();
 
+        var config = Build.Data<MetagameConfig>("MetagameConfig.json");
         var canvas = Build.Canvas();
         api.CanvasRect = (RectTransform)canvas;
         Build.CommonDialogs(canvas);
-        ModesSceneBuilder.Create(canvas, api);
+        ModesSceneBuilder.Create(canvas, api, config);
         Game(canvas, api);
         Dialogs(canvas);
         ModesSceneBuilder.ChallengeEnds(canvas);
-        LobbyScene.Top(canvas);
+        LobbyScene.Top(canvas, config);
         var tutorial = Build.Dialog<TutorialDialog>(canvas);
         tutorial.Tutorials = new GameObject[0];
         // A step covers the picture, which stands still with the clock, and leaves the item bar and helper buttons free.

@@ -13,7 +13,7 @@ static class LobbyScene
         var config = Build.Data<MetagameConfig>("MetagameConfig.json");
         var canvas = Build.Canvas();
         Lobby(canvas, config);
-        Top(canvas);
+        Top(canvas, config);
         Dialogs(canvas, config);
         // The top bar's panels (the shop, a resource to buy) open over the lobby's dialogs.
         canvas.GetComponentsInChildren<TopDialog>()[0].transform.SetAsLastSibling();
@@ -89,14 +89,14 @@ static class LobbyScene
         });
     }
 
-    internal static void Top(Transform canvas)
+    internal static void Top(Transform canvas, MetagameConfig config)
     {
         var top = Build.Add<TopDialog>(canvas, "TopDialog", 0, 0, Build.Width, Build.Height);
         Build.Place(top.TopPanel.transform, 0, 310, Build.Width, 100);
         top.Elements = new[] { "Coins", "Gems", "Lives", "Stars" }.Select(n => Build.Object(n, top.TopPanel.transform)).ToArray();
         top.Panels = new TopDialogPanel[] { Build.Add<TopDialogPanel>(top.transform, "LifePanel"), Build.Add<ResourcePanel>(top.transform), Build.Add<ShopPanel>(top.transform) };
         var shop = (ShopPanel)top.Panels[(int)TopDialog.PanelType.Shop];
-        var products = Build.Data<MetagameConfig>("MetagameConfig.json").ShopOffer.Items;
+        var products = config.ShopOffer.Items;
         for (int i = 0; i < products.Length; i++)
         {
             string id = products[i].ID;

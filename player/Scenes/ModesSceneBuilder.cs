@@ -8,9 +8,8 @@ using UnityEngine;
 static class ModesSceneBuilder
 {
     /// <summary>The mode dialogs go before the hidden-object one and StartDialog, whose Start shows the level's dialog.</summary>
-    internal static void Create(Transform canvas, LocationAPI api)
+    internal static void Create(Transform canvas, LocationAPI api, MetagameConfig config)
     {
-        var config = Build.Data<MetagameConfig>("MetagameConfig.json");
         var modes = config.Levels.Select(l => l.Config).Concat(config.ChallengeStages.Select(s => s.Config)).ToArray();
         Differences(canvas, api);
         Mozaic(canvas, modes.Max(c => Mathf.Clamp(c.MozaicRowCount, 2, 6) * Mathf.Clamp(c.MozaicColumnCount, 2, 6)));
