@@ -36,10 +36,12 @@ public class HogLevelTests
         return player;
     }
 
-    internal static void Find(GamePlayer player, string id)
+    /// <summary>Taps the item at the centre of its image in the location's layout (the first level's, Location1, unless given).</summary>
+    internal static void Find(GamePlayer player, string id, PhotoshopHog location = null)
     {
-        PhotoshopHog.Layer image = Location1.Groups.Single(g => g.Name == id).Layers[0];
-        player.Execute(FormattableString.Invariant($"tap {image.X + image.Width / 2} {Location1.Height - image.Y - image.Height / 2}"));
+        location = location ?? Location1;
+        PhotoshopHog.Layer image = location.Groups.Single(g => g.Name == id).Layers[0];
+        player.Execute(FormattableString.Invariant($"tap {image.X + image.Width / 2} {location.Height - image.Y - image.Height / 2}"));
     }
 
     internal static string NextItem(int slot = 0)

@@ -58,11 +58,7 @@ public class LobbyTests
         Play(player, level);
         var location = XML.LoadFromFile<PhotoshopHog>(Path.Combine(Host.DataFolder, "Locations", DataBase.MetagameConfig.Levels[level].LocationID + ".xml"));
         while (HogScene.Instance.UIItems.Any(i => i != null))
-        {
-            string id = HogScene.Instance.UIItems.First(i => i != null).ID;
-            PhotoshopHog.Layer image = location.Groups.Single(g => g.Name == id).Layers[0];
-            player.Execute(FormattableString.Invariant($"tap {image.X + image.Width / 2} {location.Height - image.Y - image.Height / 2}"));
-        }
+            HogLevelTests.Find(player, HogLevelTests.NextItem(), location);
         player.Execute("wait 3");
         player.Execute("call ResultDialog.OnSkip");
         player.Execute("call ResultDialog.OnOK");
