@@ -25,11 +25,7 @@ public class HogLevelTests
     {
         var player = Lobby();
         DataBase.MetagameConfig.Levels[0].Time = time;
-        player.Execute("call UILevelButton[0].OnClick");
-        player.Execute("call LevelDialog.OnPlay");
-        player.Execute("wait 2");
-        player.Execute("call StartDialog.OnPlay");
-        player.Execute("wait 1");
+        LobbyTests.Play(player, 0);
         // Past the first level's tutorial, whose steps stop the clock (LobbyTests plays them).
         Profile.Data.Tutorial = TutorialName.Completed;
         player.Execute("call TutorialDialog.OnNext");

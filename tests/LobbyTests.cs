@@ -43,7 +43,8 @@ public class LobbyTests
         };
     }
 
-    static void Play(GamePlayer player, int level)
+    /// <summary>From the level's button in the lobby to the first second of play.</summary>
+    internal static void Play(GamePlayer player, int level)
     {
         player.Execute("call UILevelButton[" + level + "].OnClick");
         player.Execute("call LevelDialog.OnPlay");

@@ -32,11 +32,7 @@ public class ModesTests
     static GamePlayer Play(int level)
     {
         var player = Lobby();
-        player.Execute($"call UILevelButton[{level}].OnClick");
-        player.Execute("call LevelDialog.OnPlay");
-        player.Execute("wait 2");
-        player.Execute("call StartDialog.OnPlay");
-        player.Execute("wait 1");
+        LobbyTests.Play(player, level);
         return player;
     }
 
