@@ -4,8 +4,9 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 
 /// <summary>
-/// Sells the config's products through the store. Only a purchase that the store reports paid gives
-/// the product's resources; a subscription also switches the VIP subscription on.
+/// Sells the config's products through the store. Only a purchase that the store reports paid and
+/// whose receipt the shop service accepts gives the product's resources; a subscription also
+/// switches the VIP subscription on.
 /// </summary>
 public class BillingManager : MonoBehaviour, IStoreListener
 {
@@ -18,6 +19,8 @@ public class BillingManager : MonoBehaviour, IStoreListener
     private IStoreController _Controller;
     // Paid purchases whose receipts wait for the shop service, by product ID.
     private readonly Dictionary<string, Product> _Validating = new Dictionary<string, Product>();
+    // Receipts that the shop service refused in this run: they restore nothing.
+    private readonly HashSet<string> _RefusedReceipts = new HashSet<string>();
 
     private void Awake()
     {
@@ -78,29 +81,19 @@ public class BillingManager : MonoBehaviour, IStoreListener
         bool subscribed = false;
         foreach (Product product in _Controller.products.all)
         {
-            subscribed |= product.definition.type == ProductType.Subscription && product.hasReceipt;
+            subscribed |= product.definition.type == ProductType.Subscription && product.hasReceipt && !_RefusedReceipts.Contains(product.receipt);
         }
         Profile.SetSubscriptionVip(subscribed);
     }
 
     /// <summary>
-    /// The store has been paid: the product's resources are given at once, and its receipt goes to
-    /// the shop service, whose answer decides whether the purchase counts as verified revenue.
+    /// The store has been paid: the receipt goes to the shop service, whose answer decides whether
+    /// the product is given.
     /// </summary>
     public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e)
     {
         Product product = e.purchasedProduct;
         ProductConfig config = DataBase.MetagameConfig.GetProductConfig(product.definition.id);
-
-        Profile.GiveGameResources(config, "purchase");
-        if (config.IAPProductType == ProductType.Subscription)
-        {
-            Profile.SetSubscriptionVip(true);
-        }
-        Profile.Data.JustBought = true;
-        Profile.Save();
-        CompletePurchase(config.ID, PurchaseState.Purchased);
-        if (AppMetricaManager.Instance != null) AppMetricaManager.Instance.ReportRevenue(product);
 
         _Validating[config.ID] = product;
         ShopServiceApiProvider shop = WebServicesManager.Instance.ShopService;
@@ -128,13 +121,30 @@ public class BillingManager : MonoBehaviour, IStoreListener
         if (!_Validating.TryGetValue(productID, out product)) return;
         _Validating.Remove(productID);
 
-        // A receipt that the shop service refuses is reported as a cheat.
+        // A receipt that the shop service refuses gives nothing and is reported as a cheat.
         if (!valid)
         {
             Debug.LogWarning("Receipt refused <" + productID + ">");
+            _RefusedReceipts.Add(product.receipt);
             CompletePurchase(productID, PurchaseState.Rejected);
             return;
         }
+
+        ProductConfig config = DataBase.MetagameConfig.GetProductConfig(productID);
+        Profile.GiveGameResources(config, "purchase");
+        if (config.IAPProductType == ProductType.Subscription)
+        {
+            Profile.SetSubscriptionVip(true);
+        }
+        TrackSale(config.ID);
+        if (DataBase.MetagameConfig.ShopOffer.IsOneTimeShopOffer(config.ID))
+        {
+            Profile.Data.BoughtShopOffers.Add(config.ID);
+        }
+        Profile.Data.JustBought = true;
+        Profile.Save();
+        CompletePurchase(config.ID, PurchaseState.Purchased);
+        if (AppMetricaManager.Instance != null) AppMetricaManager.Instance.ReportRevenue(product);
 
         Profile.UpdatePaidTotal(decimal.ToDouble(product.metadata.localizedPrice), product.metadata.isoCurrencyCode);
         if (VerifiedPurchaseEvent != null) VerifiedPurchaseEvent(productID);
@@ -145,6 +155,21 @@ public class BillingManager : MonoBehaviour, IStoreListener
         if (_Validating.Remove(productID))
         {
             Debug.LogWarning("Receipt validation failed <" + productID + ">: " + error);
+        }
+    }
+
+    /// <summary>
+    /// Records a bought page of the running sale; the sale ends once all its pages are bought.
+    /// </summary>
+    private void TrackSale(string productID)
+    {
+        SaleOfferConfig offer = Array.Find(DataBase.MetagameConfig.SaleOffers, o => o.ID == Profile.SaleData.SaleID);
+        if (offer == null || Array.IndexOf(offer.SaleConfigIDs, productID) < 0) return;
+
+        Profile.SaleData.TrackPurchase(offer.ID, productID);
+        if (Profile.SaleData.IsMadeAllPurchases(offer))
+        {
+            Profile.SaleData.End();
         }
     }
 

@@ -48,7 +48,8 @@ public class SaleDialog : Dialog
 	}
 
 	/// <summary>
-	/// Buys the product that the page sells; the store's answer decides what the player gets.
+	/// Buys the product that the page sells; the store's and the shop service's answers decide what
+	/// the player gets.
 	/// </summary>
 	public void OnBuy(int page)
 	{

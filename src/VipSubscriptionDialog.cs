@@ -26,7 +26,8 @@ public class VipSubscriptionDialog : Dialog
 	}
 
 	/// <summary>
-	/// The buy button passes the subscription product's ID; VIP starts only when the store is paid.
+	/// The buy button passes the subscription product's ID; VIP starts only when the store is paid
+	/// and the shop service accepts the receipt.
 	/// </summary>
 	public void OnBuy(string productID)
 	{

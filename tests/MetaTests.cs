@@ -9,18 +9,19 @@ using UnityEngine.Purchasing;
 using Xunit;
 
 // The lobby's metagame through the player: the wheel of fortune, the daily bonus, the sale and the
-// shop, and VIP, on a fresh profile and on a played one saved by a first run.
-public class MetaTests : IDisposable
+// shop, and VIP, on a fresh profile and on a played one saved by a first run; purchases go to the
+// server stand-in started in-process.
+public class MetaTests : IClassFixture<WebServicesTests.Server>, IDisposable
 {
-    public MetaTests()
+    public MetaTests(WebServicesTests.Server server)
     {
-        UnityPurchasing.StorePays = false;
+        UnityPurchasing.StorePays = GameServer.Server.AcceptsReceipts = false;
         Advertisement.Filled = MobileAds.Filled = true;
     }
 
     public void Dispose()
     {
-        UnityPurchasing.StorePays = false;
+        UnityPurchasing.StorePays = GameServer.Server.AcceptsReceipts = false;
         Advertisement.Filled = MobileAds.Filled = true;
     }
 
@@ -181,9 +182,10 @@ public class MetaTests : IDisposable
     }
 
     [Fact]
-    public void SaleRunsFromTheSessionsStartAndItsPurchaseGoesUnpaid()
+    public void SaleRunsFromTheSessionsStartAndItsPurchaseGoesUnpaid_APaidOneIsRecordedAndEndsIt()
     {
-        var player = Lobby();
+        string save = Path.Combine(Path.GetTempPath(), "meta-tests-" + Guid.NewGuid().ToString("N"));
+        var player = Lobby(save);
         int[] before = Amounts();
         string lobby = player.Execute("show");
         Assert.Contains("Caption: 23h 59m\n  Discount: Sale", lobby);
@@ -200,6 +202,17 @@ public class MetaTests : IDisposable
         Assert.Equal(before, Amounts());
         Assert.False(Profile.SaleData.MadeAnyPurchase);
         Assert.True(Profile.SaleData.HasSale);
+
+        UnityPurchasing.StorePays = GameServer.Server.AcceptsReceipts = true;
+        player.Execute("call SaleDialog.OnBuy 0");
+        player.Execute("wait 1");
+        Assert.Equal(before[(int)JourneyResourceName.Coin] + 1000, Amount(JourneyResourceName.Coin));
+        Assert.True(Profile.SaleData.IsMadePurchase("starter", "sale_starter"));
+        Assert.False(Profile.SaleData.HasSale);
+        Assert.False(LobbyDialog.Instance.SaleButton.gameObject.activeSelf);
+        Host.Quit();
+        Lobby(save);
+        Assert.False(Profile.SaleData.HasSale);
     }
 
     [Fact]
@@ -238,7 +251,7 @@ public class MetaTests : IDisposable
     }
 
     [Fact]
-    public void ShopOpensWhenCoinsAreShortAndItsPurchaseGoesUnpaid()
+    public void ShopOpensWhenCoinsAreShortAndItsPurchaseGoesUnpaid_AOneTimeOfferIsBoughtOnce()
     {
         var player = Played(data => { data.Level = 6; data.SetResourceAmount(JourneyResourceName.Coin, 0); });
         int[] before = Amounts();
@@ -249,6 +262,13 @@ public class MetaTests : IDisposable
         Assert.Contains("[Store] com.valvavan.hidden.gems_small: not paid", player.Execute("tap 640 360") + player.Execute("wait 1"));
         Assert.Equal(before, Amounts());
         Assert.Equal(0, Profile.Data.GetResourceUpgrade(JourneyResourceName.Resistor));
+
+        UnityPurchasing.StorePays = GameServer.Server.AcceptsReceipts = true;
+        player.Execute("tap 940 360");
+        player.Execute("wait 1");
+        Assert.True(Profile.Gems > before[(int)JourneyResourceName.Gem]);
+        Assert.Contains("gems_big", Profile.Data.BoughtShopOffers);
+        Assert.DoesNotContain("ShopPanel/gems_big", player.Execute("show"));
     }
 
     [Fact]
@@ -267,7 +287,7 @@ public class MetaTests : IDisposable
     {
         var player = Lobby();
         player.Execute("call LobbyDialog.OnVipSubscription");
-        UnityPurchasing.StorePays = true;
+        UnityPurchasing.StorePays = GameServer.Server.AcceptsReceipts = true;
         player.Execute("call VipSubscriptionDialog.OnBuy vip");
         player.Execute("wait 1");
         Assert.True(Profile.Data.VipSubscription);

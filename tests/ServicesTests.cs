@@ -25,12 +25,13 @@ public class ServicesTests : IClassFixture<WebServicesTests.Server>, IDisposable
         PlayGamesPlatform.Instance.SignOut();
         FB.UserId = PlayGamesPlatform.UserId = Guid.NewGuid().ToString("N");
         Advertisement.Filled = MobileAds.Filled = true;
-        UnityPurchasing.StorePays = false;
+        UnityPurchasing.StorePays = GameServer.Server.AcceptsReceipts = false;
         Globals.Test = false;
     }
 
     public void Dispose()
     {
+        UnityPurchasing.StorePays = GameServer.Server.AcceptsReceipts = false;
         Globals.Test = false;
         if (Directory.Exists(saves)) Directory.Delete(saves, true);
     }
@@ -186,7 +187,7 @@ public class ServicesTests : IClassFixture<WebServicesTests.Server>, IDisposable
     }
 
     [Fact]
-    public void Purchases_APaidSubscriptionGivesVipTheServerRefusesItsReceiptAndANewStoreEndsIt()
+    public void Purchases_APaidSubscriptionGivesVipOnlyWhenTheServerAcceptsItsReceiptAndANewStoreEndsIt()
     {
         var player = Lobby();
         Assert.All(DataBase.MetagameConfig.Products, product => Assert.Equal("USD", product.IsoCurrencyCode));
@@ -196,14 +197,20 @@ public class ServicesTests : IClassFixture<WebServicesTests.Server>, IDisposable
         Assert.False(Profile.SaleData.MadeAnyPurchase);
 
         UnityPurchasing.StorePays = true;
-        string log = Do(player, "call BillingManager.BuyProduct vip", "wait 1");
-        UnityPurchasing.StorePays = false;
+        string log = Do(player, "call BillingManager.BuyProduct vip", "wait 1", "call BillingManager.RestoreSubscription");
+        Assert.False(Profile.Data.VipSubscription);
+        Assert.False(Profile.SaleData.MadeAnyPurchase);
+        Assert.Contains("Receipt refused <vip>", log);
+        Assert.Contains("[Facebook] cheat_purchase", log);
+        Assert.DoesNotContain("fb_mobile_purchase", log);
+
+        GameServer.Server.AcceptsReceipts = true;
+        log = Do(player, "call BillingManager.BuyProduct vip", "wait 1");
         Assert.True(Profile.Data.VipSubscription);
         Assert.True(Profile.SaleData.MadeAnyPurchase);
         Assert.Contains("[AppMetrica] user_profile vip_subs_date", log);
-        Assert.Contains("Receipt refused <vip>", log);
-        Assert.Contains("[Facebook] cheat_purchase", log);
-        Assert.DoesNotContain("verified_purchase", log);
+        Assert.Contains("[Facebook] fb_mobile_purchase", log);
+        Assert.Contains("[AppMetrica] user_profile iaps = vip, ", log);
         // The store holds the subscription's receipt, so the lobby keeps it.
         Do(player, "call BillingManager.RestoreSubscription");
         Assert.True(Profile.Data.VipSubscription);

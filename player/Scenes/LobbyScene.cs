@@ -97,10 +97,11 @@ static class LobbyScene
         top.Panels = new TopDialogPanel[] { Build.Add<TopDialogPanel>(top.transform, "LifePanel"), Build.Add<ResourcePanel>(top.transform), Build.Add<ShopPanel>(top.transform) };
         var shop = (ShopPanel)top.Panels[(int)TopDialog.PanelType.Shop];
         var products = config.ShopOffer.Items;
+        shop.Offers = new GameObject[products.Length];
         for (int i = 0; i < products.Length; i++)
         {
             string id = products[i].ID;
-            Build.Button(shop.transform, id, () => shop.OnBuy(id), -300 + 300 * i, 0, 240, 120);
+            shop.Offers[i] = Build.Button(shop.transform, id, () => shop.OnBuy(id), -300 + 300 * i, 0, 240, 120).gameObject;
         }
         Build.Button(shop.transform, "Close", shop.OnClose, 560, 300, 80, 80);
         var resource = (ResourcePanel)top.Panels[(int)TopDialog.PanelType.Resource];

@@ -28,6 +28,9 @@ namespace GameServer
 
     public static class Server
     {
+        // Set only by a test's own call: the shop service then accepts every receipt. Off, it accepts none.
+        internal static bool AcceptsReceipts;
+
         public static void Main(string[] args)
         {
             int i = Array.IndexOf(args, "--port");
@@ -198,8 +201,9 @@ namespace GameServer
             app.MapGet("/shop/user/{id}/offers", (string id, int level) => Find(store, id)(u =>
                 Results.Ok(store.Seed["offers"].AsArray().Where(o => (int)o["minLevel"] <= level)
                     .Select(o => new { id = (string)o["id"], expires = DateTimeOffset.Parse((string)o["endTime"]).ToUnixTimeMilliseconds() }))));
-            // No store stand-in issues a receipt that this server could verify, so none passes.
-            app.MapPost("/shop/iap/validate", (ReceiptBody b) => Results.Ok(new { status = false }));
+            // No store stand-in issues a receipt that this server could verify, so none passes unless a
+            // test has set AcceptsReceipts.
+            app.MapPost("/shop/iap/validate", (ReceiptBody b) => Results.Ok(new { status = AcceptsReceipts }));
             app.MapGet("/shop/rewardedactions", (string userId, string actionId) =>
             {
                 if (userId == null && actionId == null) return Results.Ok(new { rewardedActions = store.Seed["rewardedActions"] });
