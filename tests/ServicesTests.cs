@@ -288,7 +288,7 @@ public class ServicesTests : IClassFixture<WebServicesTests.Server>, IDisposable
     }
 
     [Fact]
-    public void Notifications_PauseSchedulesTheBonusAndLivesReminders_ResumeCancelsThem_QuitKeepsThem()
+    public void Notifications_PauseSchedulesTheBonusAndLivesReminders_ResumeCreditsTheTimeAwayAndCancelsThem_QuitKeepsThem()
     {
         var player = Lobby(played: data =>
         {
@@ -306,8 +306,12 @@ public class ServicesTests : IClassFixture<WebServicesTests.Server>, IDisposable
             "in " + TimeSpan.FromSeconds(full) + ": Lives restored: Your lives are full again",
         }, NotificationManager.Scheduled);
 
+        // No frame runs while paused; the time away is credited once on resume, to the 32 s step of Globals.GetGlobalTime.
+        Do(player, "wait 700");
+        Assert.Equal(bonus, Profile.Data.NextBonusTimer);
         Do(player, "resume");
         Assert.Empty(NotificationManager.Scheduled);
+        Assert.InRange(Profile.Data.NextBonusTimer, bonus - 732, bonus - 668);
         Do(player, "pause");
         Host.Quit();
         Assert.Equal(2, NotificationManager.Scheduled.Count);

@@ -17,6 +17,10 @@ namespace StubEngine
         internal static RuntimePlatform Platform = RuntimePlatform.Android;
         internal static SystemLanguage Language = SystemLanguage.English;
         internal static Action<string> LogHandler = null;
+        // The device clock (UnbiasedTime): the machine's clock when the run starts, then simulated time,
+        // which runs on while the game is paused and runs no frames.
+        internal static DateTime Clock = DateTime.Now;
+        static bool _Paused;
 
         static string FindDataFolder()
         {
@@ -41,7 +45,11 @@ namespace StubEngine
 
         internal static string ActiveScene => Runtime.activeScene;
 
-        internal static void Frame() => Runtime.Frame();
+        internal static void Frame()
+        {
+            Clock = Clock.AddSeconds(FrameTime);
+            if (!_Paused) Runtime.Frame();
+        }
 
         internal static void Run(float seconds)
         {
@@ -59,6 +67,8 @@ namespace StubEngine
             UnityEngine.Random.InitState(0);
             QuitRequested = false;
             OpenedUrls.Clear();
+            Clock = DateTime.Now;
+            _Paused = false;
         }
 
         internal static List<T> FindAll<T>(bool activeOnly = true)
@@ -86,6 +96,7 @@ namespace StubEngine
         {
             foreach (var b in FindAll<MonoBehaviour>(false))
                 if (b.awoken) Runtime.Send(b, "OnApplicationPause", paused);
+            _Paused = paused;
         }
 
         internal static void Quit()

@@ -1,5 +1,6 @@
-// Stands in for the Unbiased Time plug-in: the device clock is trusted, so Now() is DateTime.Now.
+// Stands in for the Unbiased Time plug-in: the device clock is trusted, so Now() is the engine stand-in's device clock.
 using System;
+using StubEngine;
 using UnityEngine;
 
 public class UnbiasedTime : MonoBehaviour
@@ -21,7 +22,7 @@ public class UnbiasedTime : MonoBehaviour
         }
     }
 
-    public DateTime Now() => DateTime.Now;
+    public DateTime Now() => Host.Clock;
 
     // The plug-in saves its clock offset here; a trusted clock has none.
     public void OnApplicationPause(bool pause) { }
