@@ -28,9 +28,8 @@ public class LobbyTestScreen : WebServicesTestScreen
         _lobbyApiProvider.NewsReceivedEvent += UpdateNewsInfo;
         _lobbyApiProvider.NewsErrorEvent += HandleError;
         _lobbyApiProvider.NewsRewardClaimedEvent += UpdateNewsRewardInfo;
-        // NewsErrorEvent gets HandleError twice, so one news error is handled twice; a claim error
-        // has no separate event here.
-        _lobbyApiProvider.NewsErrorEvent += HandleError;
+        // A refused claim (an unknown news id, or a second claim) shows its error like the others.
+        _lobbyApiProvider.NewsRewardErrorEvent += HandleError;
         _lobbyApiProvider.InitialUserValuesReceivedEvent += UpdateInitialValuesInfo;
         _lobbyApiProvider.InitialUserValuesErrorEvent += HandleError;
         _lobbyApiProvider.RewardedVideoReceivedEvent += UpdateRewardedVideoInfo;

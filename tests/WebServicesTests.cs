@@ -76,7 +76,7 @@ public class WebServicesTests : IClassFixture<WebServicesTests.Server>, IDisposa
     }
 
     [Fact]
-    public void Lobby_ListsNewsForTheLevelAndClaimsAReward()
+    public void Lobby_ListsNewsForTheLevelAndClaimsARewardOnce()
     {
         string id = CreateGuest();
         string shown = Run("type LobbyTestScreen._playerIdInput " + id, "type LobbyTestScreen._localeInput en", "type LobbyTestScreen._levelInput 1",
@@ -85,6 +85,8 @@ public class WebServicesTests : IClassFixture<WebServicesTests.Server>, IDisposa
         Assert.DoesNotContain("new-location", shown);
         shown = Run("type LobbyTestScreen._newsEntryIdInput welcome", "call LobbyTestScreen.OnClaimNewsReward");
         Assert.Contains("\"displayed\": true", shown);
+        shown = Run("call LobbyTestScreen.OnClaimNewsReward");
+        Assert.Contains("_infoText: Error: | The reward of welcome is already claimed", shown);
     }
 
     [Fact]
