@@ -50,6 +50,7 @@ static class LobbyScene
         {
             Build.Place(b.transform, 350 + Step * (3 + 4 * i), 240, 140, 140);
             Build.Wire(b.Button, b.OnClick, 0, 0, 140, 140);
+            b.StarsToUnlock.transform.SetParent(b.StarPanel.transform, false);
             b.Frames = Build.Many<Image>(b.transform, "Frame", 3, (f, k) => f.raycastTarget = false);
             b.GroundSprites = Build.Assets<Sprite>("Ground", 2);
             b.Anim.Anim.AddClip(new AnimationClip { name = "safe_opening" }, "safe_opening");
