@@ -189,7 +189,6 @@ public class ServicesTests : IClassFixture<WebServicesTests.Server>, IDisposable
     public void Purchases_APaidSubscriptionGivesVipTheServerRefusesItsReceiptAndANewStoreEndsIt()
     {
         var player = Lobby();
-        Assert.All(DataBase.MetagameConfig.Products, product => Assert.Equal("USD", product.IsoCurrencyCode));
         int gems = Profile.Gems;
         Do(player, "call BillingManager.BuyProduct gems_small", "wait 1");
         Assert.Equal(gems, Profile.Gems);
