@@ -1,7 +1,10 @@
 using TMPro;
+using UnityEngine;
 
 /// <summary>
-/// Offers one resource for gems or coins. Without enough of them it opens the shop over itself.
+/// Offers one resource for gems or coins, its first slot for gems or coins, a rewarded video once a
+/// level load and a store product, each where its config sets it. Without enough gems or coins it
+/// opens the shop over itself.
 /// </summary>
 public class ResourcePanel : TopDialogPanel
 {
@@ -9,6 +12,11 @@ public class ResourcePanel : TopDialogPanel
 	public TextMeshProUGUI Description;
 	public TextMeshProUGUI Count;
 	public TextMeshProUGUI Cost;
+	public TextMeshProUGUI FirstSlotCount;
+	public TextMeshProUGUI FirstSlotCost;
+	public GameObject FirstSlotButton;
+	public GameObject VideoButton;
+	public GameObject ProductButton;
 
 	private static ResourcePanel _Instance;
 
@@ -43,17 +51,40 @@ public class ResourcePanel : TopDialogPanel
 		Title.text = JourneyResourceNameLocalization.GetTitle(name);
 		Description.text = JourneyResourceNameLocalization.GetDescription(name);
 		Count.text = config.CountGemsOrCoins.ToString();
-		// Gems win when both costs are set, as in LocationAPI.ShowBuyResourcePanel.
-		Cost.text = config.GemCost > 0 ? UITags.Gem + config.GemCost : UITags.Coin + config.CoinCost;
+		Cost.text = GetCost(config.GemCost, config.CoinCost);
+		FirstSlotCount.text = config.FirstSlotCount.ToString();
+		FirstSlotCost.text = GetCost(config.FirstSlotGemCost, config.FirstSlotCoinsCost);
+		FirstSlotButton.SetActive(config.FirstSlotCount > 0);
+		VideoButton.SetActive(config.AdEnabled && !GameOptions.IsVideoResourceUsed(name));
+		ProductButton.SetActive(!string.IsNullOrEmpty(config.ProductID));
+	}
+
+	/// <summary>
+	/// Gems win when both costs are set, as in LocationAPI.ShowBuyResourcePanel.
+	/// </summary>
+	private static string GetCost(int gemCost, int coinCost)
+	{
+		return gemCost > 0 ? UITags.Gem + gemCost : UITags.Coin + coinCost;
 	}
 
 	public void OnBuy()
 	{
+		JourneyResourceShopConfig config = DataBase.MetagameConfig.GetResourceShopConfig(_Name);
+		Buy(config.GemCost, config.CoinCost, config.CountGemsOrCoins);
+	}
+
+	public void OnBuyFirstSlot()
+	{
+		JourneyResourceShopConfig config = DataBase.MetagameConfig.GetResourceShopConfig(_Name);
+		Buy(config.FirstSlotGemCost, config.FirstSlotCoinsCost, config.FirstSlotCount);
+	}
+
+	private void Buy(int gemCost, int coinCost, int count)
+	{
 		Sound.Play(SoundName.Click);
 
-		JourneyResourceShopConfig config = DataBase.MetagameConfig.GetResourceShopConfig(_Name);
-		bool gems = config.GemCost > 0;
-		if ((gems ? Profile.Gems : Profile.Coins) < (gems ? config.GemCost : config.CoinCost))
+		bool gems = gemCost > 0;
+		if ((gems ? Profile.Gems : Profile.Coins) < (gems ? gemCost : coinCost))
 		{
 			TopDialog.Instance.ShowPanel(TopDialog.PanelType.Shop, true);
 			return;
@@ -62,20 +93,53 @@ public class ResourcePanel : TopDialogPanel
 		Sound.Play(SoundName.AnyBuy);
 		if (gems)
 		{
-			Profile.ChangeDiamonds(-config.GemCost, "resource", _Name.ToString());
+			Profile.ChangeDiamonds(-gemCost, "resource", _Name.ToString());
 		}
 		else
 		{
-			Profile.ChangeCoins(-config.CoinCost, "resource", _Name.ToString());
+			Profile.ChangeCoins(-coinCost, "resource", _Name.ToString());
 		}
+		Give(count, "resource");
+	}
+
+	private void Give(int count, string contentType)
+	{
 		// Chosen before it is given, so the booster's button redraws as chosen.
 		if (_Select)
 		{
 			GameOptions.UsedResources[(int)_Name] = true;
 		}
 
-		Profile.GiveGameResource(_Name, config.CountGemsOrCoins, "resource");
+		Profile.GiveGameResource(_Name, count, contentType);
 
 		CloseDialog();
+	}
+
+	/// <summary>
+	/// A watched video gives the first slot's count and is not offered again until the next level
+	/// load; one not watched gives nothing.
+	/// </summary>
+	public void OnVideo()
+	{
+		Sound.Play(SoundName.Click);
+		AdsManager.Instance.ShowRewardedVideo(VideoCallback);
+	}
+
+	private void VideoCallback(bool result)
+	{
+		if (result)
+		{
+			GameOptions.SetVideoResourceUsed(_Name);
+			Give(DataBase.MetagameConfig.GetResourceShopConfig(_Name).FirstSlotCount, "rewarded_video");
+		}
+	}
+
+	/// <summary>
+	/// The store's answer decides what the player gets.
+	/// </summary>
+	public void OnProduct()
+	{
+		Sound.Play(SoundName.Click);
+		BillingManager.Instance.BuyProduct(DataBase.MetagameConfig.GetResourceShopConfig(_Name).ProductID);
 	}
 }

@@ -252,6 +252,38 @@ public class MetaTests : IDisposable
     }
 
     [Fact]
+    public void AHelperOutOfStockIsOfferedForItsFirstSlotForAVideoOnceALevelAndForItsProduct()
+    {
+        var player = Played(data => { data.Tutorial = TutorialName.Completed; data.SetResourceAmount(JourneyResourceName.Hint, 0); });
+        LobbyTests.Play(player, 0);
+        player.Execute("tap 920 60");
+        string panel = player.Execute("show");
+        Assert.Contains("FirstSlotCount: 1\n  FirstSlotCost: <sprite=3>100\n  button ResourcePanel/FirstSlotButton at 400 260\n  button ResourcePanel/VideoButton at 880 260", panel);
+        Assert.DoesNotContain("ProductButton", panel);
+
+        Advertisement.Filled = MobileAds.Filled = false;
+        player.Execute("tap 880 260");
+        Assert.Equal(0, Profile.Hints);
+        Advertisement.Filled = MobileAds.Filled = true;
+        player.Execute("tap 880 260");
+        Assert.Equal(1, Profile.Hints);
+        Assert.True(GameOptions.IsVideoResourceUsed(JourneyResourceName.Hint));
+        Assert.False(ResourcePanel.Instance.IsVisible);
+
+        player.Execute("tap 920 60");
+        player.Execute("wait 1.5");
+        DataBase.MetagameConfig.GetResourceShopConfig(JourneyResourceName.Hint).ProductID = "gems_small";
+        player.Execute("tap 920 60");
+        Assert.DoesNotContain("VideoButton", player.Execute("show"));
+        Assert.Contains("[Store] com.valvavan.hidden.gems_small: not paid", player.Execute("tap 640 140") + player.Execute("wait 1"));
+        Assert.Equal(0, Profile.Hints);
+        int coins = Profile.Coins;
+        player.Execute("tap 400 260");
+        Assert.Equal(1, Profile.Hints);
+        Assert.Equal(coins - 100, Profile.Coins);
+    }
+
+    [Fact]
     public void VipSubscriptionIsOfferedToANonSubscriberAndGoesUnpaid()
     {
         var player = Lobby();

@@ -105,6 +105,11 @@ static class LobbyScene
         Build.Button(shop.transform, "Close", shop.OnClose, 560, 300, 80, 80);
         var resource = (ResourcePanel)top.Panels[(int)TopDialog.PanelType.Resource];
         Build.Button(resource.transform, "Buy", resource.OnBuy, 0, -100);
+        Build.Wire(resource.FirstSlotButton, resource.OnBuyFirstSlot, -240, -100);
+        resource.FirstSlotCount.transform.SetParent(resource.FirstSlotButton.transform, false);
+        resource.FirstSlotCost.transform.SetParent(resource.FirstSlotButton.transform, false);
+        Build.Wire(resource.VideoButton, resource.OnVideo, 240, -100);
+        Build.Wire(resource.ProductButton, resource.OnProduct, 0, -220);
         Build.Button(resource.transform, "Close", resource.OnClose, 560, 240, 80, 80);
     }
 
