@@ -38,6 +38,10 @@ public class TopDialog : Dialog
 	public TextMeshProUGUI CoinsCount;
 	public TextMeshProUGUI GemsCount;
 	public TextMeshProUGUI LivesCount;
+	/// <summary>
+	/// On the life panel: the time until the next life comes.
+	/// </summary>
+	public TextMeshProUGUI LivesTimer;
 
 	#region Private Members
 
@@ -96,6 +100,7 @@ public class TopDialog : Dialog
 		CoinsCount.text = Profile.Coins.ToString();
 		GemsCount.text = Profile.Gems.ToString();
 		LivesCount.text = Profile.Lives.ToString();
+		LivesTimer.text = Utils.TimeToStringClever(Profile.Data.NextLifeTimer);
 		StarsCount.text = Profile.Stars.ToString();
 	}
 

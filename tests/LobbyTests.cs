@@ -139,6 +139,19 @@ public class LobbyTests
     }
 
     [Fact]
+    public void WithNoLivesALevelOpensTheLifePanelCountingDownToTheNextLifeUntilItIsClosed()
+    {
+        var player = Lobby(Reached(1, more: d => { d.SetResourceAmount(JourneyResourceName.Life, 0); d.NextLifeTimer = 600; }));
+        player.Execute("tap 500 440");
+        Assert.Matches("LivesTimer: 9:5[0-9]\n  button LifePanel/Close at 1200 660", player.Execute("show"));
+        player.Execute("wait 60");
+        Assert.Matches("LivesTimer: 8:5[0-9]", player.Execute("show"));
+        player.Execute("tap 1200 660");
+        Assert.False(TopDialog.Instance.GetPanel(TopDialog.PanelType.Life).IsVisible);
+        Assert.False(LevelDialog.Instance.IsVisible);
+    }
+
+    [Fact]
     public void BackAsksToExitOnlyWhenNothingElseIsOpen()
     {
         var player = Lobby();

@@ -95,6 +95,9 @@ static class LobbyScene
         Build.Place(top.TopPanel.transform, 0, 310, Build.Width, 100);
         top.Elements = new[] { "Coins", "Gems", "Lives", "Stars" }.Select(n => Build.Object(n, top.TopPanel.transform)).ToArray();
         top.Panels = new TopDialogPanel[] { Build.Add<TopDialogPanel>(top.transform, "LifePanel"), Build.Add<ResourcePanel>(top.transform), Build.Add<ShopPanel>(top.transform) };
+        var life = top.Panels[(int)TopDialog.PanelType.Life];
+        top.LivesTimer.transform.SetParent(life.transform, false);
+        Build.Button(life.transform, "Close", life.OnClose, 560, 300, 80, 80);
         var shop = (ShopPanel)top.Panels[(int)TopDialog.PanelType.Shop];
         var products = config.ShopOffer.Items;
         for (int i = 0; i < products.Length; i++)
