@@ -24,7 +24,7 @@ public class LootboxPanel : Dialog
 		string text = (silver ? UITags.SilverGift : UITags.GoldGift) + "\n" + UITags.Gem + award.Gems;
 		for (int i = 0; i < award.ResourceNames.Count; ++i)
 		{
-			text += " " + UITags.Get(award.ResourceNames[i]);
+			text += " " + JourneyResourceNameLocalization.GetTitle(award.ResourceNames[i]);
 		}
 		Award.text = text;
 	}

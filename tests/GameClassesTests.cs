@@ -24,7 +24,7 @@ public class GameClassesTests
         panel.HidedEvent += () => hided++;
         Assert.False(panel.IsVisible);
 
-        panel.Show(new JourneyAwardInstanceConfig { Gems = 3, ResourceNames = new List<JourneyResourceName> { JourneyResourceName.Hint } }, false);
+        panel.Show(new JourneyAwardInstanceConfig { Gems = 3, ResourceNames = new List<JourneyResourceName>() }, false);
         Host.Frame();
         Assert.True(panel.IsVisible);
         Assert.Equal(0, hided);

@@ -152,6 +152,31 @@ public class LobbyTests
     }
 
     [Fact]
+    public void AGoldGiftLevelsFirstWinShowsItsBoxOverTheResultNamingWhatItGivesUntilItIsClosed()
+    {
+        var player = Lobby(Reached(2));
+        int[] before = Profile.Data.JourneyResourceAmount.ToArray();
+        Win(player, 2);
+        player.Execute("wait 1");
+        var given = Enumerable.Range(0, before.Length).Where(i => i > (int)JourneyResourceName.Star && Profile.Data.JourneyResourceAmount[i] > before[i]).ToList();
+        Assert.Equal(2, given.Count);
+        string box = player.Execute("show");
+        Assert.Contains("LootboxPanel\n  Award: <sprite=1> | <sprite=4>", box);
+        Assert.All(given, i => Assert.Contains(" " + JourneyResourceNameLocalization.GetTitle((JourneyResourceName)i), box));
+        Assert.DoesNotContain("<not found>", box);
+
+        int gems = Profile.Gems;
+        player.Execute("tap 640 360");
+        player.Execute("tap 490 110");
+        player.Execute("wait 1");
+        Assert.Equal(gems, Profile.Gems);
+        Assert.Contains("button LootboxPanel/Close at 1200 660", player.Execute("show"));
+        player.Execute("tap 1200 660");
+        player.Execute("wait 3");
+        Assert.Equal(SceneName.Lobby, Host.ActiveScene);
+    }
+
+    [Fact]
     public void BackAsksToExitOnlyWhenNothingElseIsOpen()
     {
         var player = Lobby();

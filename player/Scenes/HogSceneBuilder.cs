@@ -34,7 +34,11 @@ static class HogSceneBuilder
         Game(canvas, api);
         Dialogs(canvas);
         ModesSceneBuilder.ChallengeEnds(canvas);
-        LobbyScene.Top(canvas, config);
+        // The gold gift's box, after a won level, covers the result dialog under it.
+        var lootbox = LobbyScene.Top(canvas, config).LootboxPanel;
+        Build.Place(lootbox.transform, 0, 0, Build.Width, Build.Height);
+        lootbox.gameObject.AddComponent<Image>();
+        Build.Button(lootbox.transform, "Close", lootbox.OnClose, 560, 300, 80, 80);
         var tutorial = Build.Dialog<TutorialDialog>(canvas);
         tutorial.Tutorials = new GameObject[0];
         // A step covers the picture, which stands still with the clock, and leaves the item bar and helper buttons free.

@@ -89,7 +89,7 @@ static class LobbyScene
         });
     }
 
-    internal static void Top(Transform canvas, MetagameConfig config)
+    internal static TopDialog Top(Transform canvas, MetagameConfig config)
     {
         var top = Build.Add<TopDialog>(canvas, "TopDialog", 0, 0, Build.Width, Build.Height);
         Build.Place(top.TopPanel.transform, 0, 310, Build.Width, 100);
@@ -114,6 +114,7 @@ static class LobbyScene
         Build.Wire(resource.VideoButton, resource.OnVideo, 240, -100);
         Build.Wire(resource.ProductButton, resource.OnProduct, 0, -220);
         Build.Button(resource.transform, "Close", resource.OnClose, 560, 240, 80, 80);
+        return top;
     }
 
     static void Dialogs(Transform canvas, MetagameConfig config)
