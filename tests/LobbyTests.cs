@@ -139,6 +139,44 @@ public class LobbyTests
     }
 
     [Fact]
+    public void WithNoLivesALevelOpensTheLifePanelCountingDownToTheNextLifeUntilItIsClosed()
+    {
+        var player = Lobby(Reached(1, more: d => { d.SetResourceAmount(JourneyResourceName.Life, 0); d.NextLifeTimer = 600; }));
+        player.Execute("tap 500 440");
+        Assert.Matches("LivesTimer: 9:5[0-9]\n  button LifePanel/Close at 1200 660", player.Execute("show"));
+        player.Execute("wait 60");
+        Assert.Matches("LivesTimer: 8:5[0-9]", player.Execute("show"));
+        player.Execute("tap 1200 660");
+        Assert.False(TopDialog.Instance.GetPanel(TopDialog.PanelType.Life).IsVisible);
+        Assert.False(LevelDialog.Instance.IsVisible);
+    }
+
+    [Fact]
+    public void AGoldGiftLevelsFirstWinShowsItsBoxOverTheResultNamingWhatItGivesUntilItIsClosed()
+    {
+        var player = Lobby(Reached(2));
+        int[] before = Profile.Data.JourneyResourceAmount.ToArray();
+        Win(player, 2);
+        player.Execute("wait 1");
+        var given = Enumerable.Range(0, before.Length).Where(i => i > (int)JourneyResourceName.Star && Profile.Data.JourneyResourceAmount[i] > before[i]).ToList();
+        Assert.Equal(2, given.Count);
+        string box = player.Execute("show");
+        Assert.Contains("LootboxPanel\n  Award: <sprite=1> | <sprite=4>", box);
+        Assert.All(given, i => Assert.Contains(" " + JourneyResourceNameLocalization.GetTitle((JourneyResourceName)i), box));
+        Assert.DoesNotContain("<not found>", box);
+
+        int gems = Profile.Gems;
+        player.Execute("tap 640 360");
+        player.Execute("tap 490 110");
+        player.Execute("wait 1");
+        Assert.Equal(gems, Profile.Gems);
+        Assert.Contains("button LootboxPanel/Close at 1200 660", player.Execute("show"));
+        player.Execute("tap 1200 660");
+        player.Execute("wait 3");
+        Assert.Equal(SceneName.Lobby, Host.ActiveScene);
+    }
+
+    [Fact]
     public void BackAsksToExitOnlyWhenNothingElseIsOpen()
     {
         var player = Lobby();

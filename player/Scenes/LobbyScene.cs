@@ -90,12 +90,15 @@ static class LobbyScene
         });
     }
 
-    internal static void Top(Transform canvas, MetagameConfig config)
+    internal static TopDialog Top(Transform canvas, MetagameConfig config)
     {
         var top = Build.Add<TopDialog>(canvas, "TopDialog", 0, 0, Build.Width, Build.Height);
         Build.Place(top.TopPanel.transform, 0, 310, Build.Width, 100);
         top.Elements = new[] { "Coins", "Gems", "Lives", "Stars" }.Select(n => Build.Object(n, top.TopPanel.transform)).ToArray();
         top.Panels = new TopDialogPanel[] { Build.Add<TopDialogPanel>(top.transform, "LifePanel"), Build.Add<ResourcePanel>(top.transform), Build.Add<ShopPanel>(top.transform) };
+        var life = top.Panels[(int)TopDialog.PanelType.Life];
+        top.LivesTimer.transform.SetParent(life.transform, false);
+        Build.Button(life.transform, "Close", life.OnClose, 560, 300, 80, 80);
         var shop = (ShopPanel)top.Panels[(int)TopDialog.PanelType.Shop];
         var products = config.ShopOffer.Items;
         shop.Offers = new GameObject[products.Length];
@@ -107,7 +110,13 @@ static class LobbyScene
         Build.Button(shop.transform, "Close", shop.OnClose, 560, 300, 80, 80);
         var resource = (ResourcePanel)top.Panels[(int)TopDialog.PanelType.Resource];
         Build.Button(resource.transform, "Buy", resource.OnBuy, 0, -100);
+        Build.Wire(resource.FirstSlotButton, resource.OnBuyFirstSlot, -240, -100);
+        resource.FirstSlotCount.transform.SetParent(resource.FirstSlotButton.transform, false);
+        resource.FirstSlotCost.transform.SetParent(resource.FirstSlotButton.transform, false);
+        Build.Wire(resource.VideoButton, resource.OnVideo, 240, -100);
+        Build.Wire(resource.ProductButton, resource.OnProduct, 0, -220);
         Build.Button(resource.transform, "Close", resource.OnClose, 560, 240, 80, 80);
+        return top;
     }
 
     static void Dialogs(Transform canvas, MetagameConfig config)
