@@ -135,7 +135,7 @@ public class ResourcePanel : TopDialogPanel
 	}
 
 	/// <summary>
-	/// The store's answer decides what the player gets.
+	/// The store's and the shop service's answers decide what the player gets.
 	/// </summary>
 	public void OnProduct()
 	{
