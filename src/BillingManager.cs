@@ -19,8 +19,6 @@ public class BillingManager : MonoBehaviour, IStoreListener
     private IStoreController _Controller;
     // Paid purchases whose receipts wait for the shop service, by product ID.
     private readonly Dictionary<string, Product> _Validating = new Dictionary<string, Product>();
-    // Receipts that the shop service refused in this run: they restore nothing.
-    private readonly HashSet<string> _RefusedReceipts = new HashSet<string>();
 
     private void Awake()
     {
@@ -72,18 +70,18 @@ public class BillingManager : MonoBehaviour, IStoreListener
     }
 
     /// <summary>
-    /// The VIP subscription stays on only while the store holds a receipt of a subscription product.
+    /// The VIP subscription ends once the store holds no receipt of a subscription product; only a
+    /// purchase that the shop service accepted turns it on.
     /// </summary>
     public void RestoreSubscription()
     {
         if (_Controller == null) return;
 
-        bool subscribed = false;
         foreach (Product product in _Controller.products.all)
         {
-            subscribed |= product.definition.type == ProductType.Subscription && product.hasReceipt && !_RefusedReceipts.Contains(product.receipt);
+            if (product.definition.type == ProductType.Subscription && product.hasReceipt) return;
         }
-        Profile.SetSubscriptionVip(subscribed);
+        Profile.SetSubscriptionVip(false);
     }
 
     /// <summary>
@@ -125,7 +123,6 @@ public class BillingManager : MonoBehaviour, IStoreListener
         if (!valid)
         {
             Debug.LogWarning("Receipt refused <" + productID + ">");
-            _RefusedReceipts.Add(product.receipt);
             CompletePurchase(productID, PurchaseState.Rejected);
             return;
         }

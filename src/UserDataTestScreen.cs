@@ -218,6 +218,15 @@ public class UserDataTestScreen : WebServicesTestScreen
             HandleError("level is required");
             return;
         }
+
+        int level;
+        if (!int.TryParse(_levelInput.text, out level))
+        {
+            HandleError("Level must be a number");
+            return;
+        }
+
+        UserApiProvider.SetCustomFields(_playerIdInput.text, new UserDTO() { level = level, subscriptionVIP = true });
     }
 
     private void UpdateProgressInfo(long updatedAt, int version, string progress)

@@ -7,6 +7,7 @@ using GoogleMobileAds.Api;
 using GooglePlayGames;
 using StubEngine;
 using UnityEngine.Advertisements;
+using UnityEngine.Networking;
 using UnityEngine.Purchasing;
 using Xunit;
 
@@ -202,6 +203,13 @@ public class ServicesTests : IClassFixture<WebServicesTests.Server>, IDisposable
         Assert.Contains("Receipt refused <vip>", log);
         Assert.Contains("[Facebook] cheat_purchase", log);
         Assert.DoesNotContain("fb_mobile_purchase", log);
+        // The service's check ends in an error: nothing listens at its address.
+        string server = UnityWebRequest.ServerUrl;
+        UnityWebRequest.ServerUrl = "http://127.0.0.1:1";
+        log = Do(player, "call BillingManager.BuyProduct vip", "wait 1", "call BillingManager.RestoreSubscription");
+        UnityWebRequest.ServerUrl = server;
+        Assert.False(Profile.Data.VipSubscription);
+        Assert.Contains("Receipt validation failed <vip>", log);
 
         GameServer.Server.AcceptsReceipts = true;
         log = Do(player, "call BillingManager.BuyProduct vip", "wait 1");

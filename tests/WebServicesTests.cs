@@ -76,6 +76,18 @@ public class WebServicesTests : IClassFixture<WebServicesTests.Server>, IDisposa
     }
 
     [Fact]
+    public void UserData_SetsTheLevelAndVipAndRefusesALevelThatIsNotANumber()
+    {
+        string id = CreateGuest();
+        Run("type UserDataTestScreen._playerIdInput " + id, "type UserDataTestScreen._levelInput 5", "call UserDataTestScreen.OnLevelVipSubscription");
+        string shown = Run("type AuthenticationTestScreen._playerIdInput " + id, "call AuthenticationTestScreen.OnLoginWithId");
+        Assert.Contains("\"level\": 5", shown);
+        Assert.Contains("\"subscriptionVIP\": true", shown);
+        shown = Run("type UserDataTestScreen._levelInput five", "call UserDataTestScreen.OnLevelVipSubscription");
+        Assert.Contains("_infoText: Error: | Level must be a number", shown);
+    }
+
+    [Fact]
     public void Lobby_ListsNewsForTheLevelAndClaimsARewardOnce()
     {
         string id = CreateGuest();
