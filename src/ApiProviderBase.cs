@@ -95,17 +95,18 @@ public abstract class ApiProviderBase : MonoBehaviour {
     {
         if (errorEvent != null)
         {
+            string message;
             try
             {
                 ErrorResponseBody errorResponse = ErrorResponseBody.FromJson(responseText);
-                // An exception thrown by the handler itself is also caught, and the handler then
-                // runs again with the raw text.
-                errorEvent(errorResponse.message);
+                // Only the parse is guarded; the handler runs once, outside the try.
+                message = errorResponse.message;
             }
             catch
             {
-                errorEvent(responseText);
+                message = responseText;
             }
+            errorEvent(message);
         }
     }
 

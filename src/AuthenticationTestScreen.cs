@@ -102,6 +102,7 @@ public class AuthenticationTestScreen : WebServicesTestScreen
                 {
                     // The handler removes itself on the first callback, so each login attempt gets
                     // exactly one reply even when the button is pressed again.
+                    FacebookManager.OnLogined -= OnFacebookLogin;
                     FacebookManager.OnLogined += OnFacebookLogin;
                     FacebookManager.Instance.Login();
                 }

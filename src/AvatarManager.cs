@@ -54,6 +54,8 @@ public class AvatarManager : MonoBehaviour
     IEnumerator LoadAvatarCoroutine( string url )
     {
         WWW request = new WWW(url);
+        // Each read of request.texture makes a new texture, so it is read once.
+        Texture2D texture;
 
         yield return request;
 
@@ -64,12 +66,12 @@ public class AvatarManager : MonoBehaviour
             Debug.LogWarning("Avatar error load request");
             _LoadingAvatar = false;
         }
-        else if(request.texture != null)
+        else if((texture = request.texture) != null)
         {
-            Debug.Log("Avatar loaded <" + request.texture.width + ">");
+            Debug.Log("Avatar loaded <" + texture.width + ">");
 
             // The pivot is the sprite's centre.
-            AvatarSprite = Sprite.Create(request.texture, new Rect(0, 0, request.texture.width, request.texture.height), new Vector2(0.5f, 0.5f));
+            AvatarSprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
 
             if (AvatarLoaded != null)
                 AvatarLoaded(AvatarSprite);
@@ -84,5 +86,6 @@ public class AvatarManager : MonoBehaviour
 
         // Cleared on every path, so the next Load can start.
         _LoadingAvatar = false;
+        request.Dispose();
     }
 }

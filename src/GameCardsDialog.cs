@@ -92,9 +92,9 @@ public class GameCardsDialog: GameDialog
 		// then added to left, top and bottom, while the right keeps only the base margin.
 		_MarginTop = _MarginBottom = _MarginLeft = _MarginRight = Mathf.Ceil(Screen.height * 0.04f);
 		var safeArea = Screen.safeArea;
-		_MarginLeft += Mathf.Max(safeArea.xMin, safeArea.width - safeArea.xMax);
-		_MarginTop += safeArea.yMin;
-		_MarginBottom += safeArea.height - safeArea.yMax;
+		_MarginLeft += Mathf.Max(safeArea.xMin, Screen.width - safeArea.xMax);
+		_MarginTop += Screen.height - safeArea.yMax;
+		_MarginBottom += safeArea.yMin;
 
 		Localize();
 		Setup();

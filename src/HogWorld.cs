@@ -166,11 +166,10 @@ public class HogWorld : MonoBehaviour
 	public void PickItemByID(string itemID)
 	{
 		var hogGroup = _Dictionary[itemID];
-		// Raises the event with a raw screen position, while PickItemByPosition passes canvas
-		// coordinates.
+		// Raises the event with canvas coordinates, as PickItemByPosition does.
 		var screenPos = CameraWorld.WorldToScreenPoint(hogGroup.Position);
 
-		var pos = new Vector2(screenPos.x, screenPos.y);
+		var pos = LocationAPI.Instance.ScreenToCanvas(screenPos);
 
 		SpawnTakeEffect(hogGroup.Position);
 		hogGroup.PlayPickAnimation();

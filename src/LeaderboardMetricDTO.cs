@@ -30,7 +30,7 @@ public class LeaderboardMetricDTO
         return new LeaderboardMetricDTO
         {
             id = hash.GetNullableString("id"),
-            meta = meta.ToDictionary(m => m.Key, m => m.Value.ToString())
+            meta = meta.ToDictionary(m => m.Key, m => m.Value != null ? m.Value.ToString() : null)
         };
     }
 }

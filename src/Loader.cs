@@ -26,7 +26,7 @@ public class Loader : MonoBehaviour
 
         Screen.fullScreen = true;
 
-        Random.InitState(System.DateTime.Now.Second);
+        Random.InitState(System.Environment.TickCount);
     }
 
     void Start()

@@ -62,7 +62,7 @@ public class NewsEntryDTO
             coins = hash.GetNullableInt("coins"),
             hint = hash.GetNullableInt("hint"),
             displayed = hash.GetNullableBool("displayed"),
-            meta = meta.ToDictionary(m => m.Key, m => m.Value.ToString())
+            meta = meta.ToDictionary(m => m.Key, m => m.Value != null ? m.Value.ToString() : null)
         };
     }
 }

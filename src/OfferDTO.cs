@@ -50,7 +50,7 @@ public class OfferDTO
             extraPowerUpType = hash.GetNullableString("extraPowerUpType"),
             extraPowerUpAmount = hash.GetNullableInt("extraPowerUpAmount"),
             consumable = hash.GetNullableInt("consumable"),
-            meta = meta.ToDictionary(m => m.Key, m => m.Value.ToString())
+            meta = meta.ToDictionary(m => m.Key, m => m.Value != null ? m.Value.ToString() : null)
         };
     }
 }

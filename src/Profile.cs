@@ -336,7 +336,7 @@ public class Profile
     {
         // The flag clears first, so one deposit is settled once, whether the life is returned or
         // spent.
-        if (_LifeOnDeposite && Data.GetResourceAmount(JourneyResourceName.InfiniteLife) == 0)
+        if (_LifeOnDeposite)
         {
             _LifeOnDeposite = false;
 
@@ -381,10 +381,10 @@ public class Profile
         int val = old + amount;
 
         // Takes the held life back out of the stored value, because Lives included it. Example:
-        // stored 3, held 1, amount +2 gives 4+2-1 = 5 stored.
+        // stored 2, held 1, amount +1 gives 3+1-1 = 3 stored.
         if (_LifeOnDeposite) val--;
-        // Gains are capped at MaxLives and losses floored at 0.
-        val = Mathf.Clamp(val, 0, DataBase.MetagameConfig.MaxLives);
+        // Gains are capped at MaxLives, the held life counted, and losses floored at 0.
+        val = Mathf.Clamp(val, 0, DataBase.MetagameConfig.MaxLives - (_LifeOnDeposite ? 1 : 0));
         Data.SetResourceAmount(JourneyResourceName.Life, val);
 
         if (ChangedLivesEvent != null) ChangedLivesEvent();

@@ -78,7 +78,7 @@ public class ProfileManager : MonoBehaviour
 		Profile.Data.PlayerID = user.id;
 		Profile.Data.SocialNetworkType = SocialNetworkType.Google;
 		Profile.Data.Region = user.region;
-		Profile.Data.LastUpdated = DateTime.Today.ToString("MM/dd/yyyy");
+		Profile.Data.LastUpdated = DateTime.Today.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture);
 
 		AvatarManager.Instance.Load(_User.image);
 	
@@ -141,7 +141,7 @@ public class ProfileManager : MonoBehaviour
 		Profile.Data.PlayerID = user.id;
 		Profile.Data.SocialNetworkType = SocialNetworkType.Facebook;
 		Profile.Data.Region = user.region;
-		Profile.Data.LastUpdated = DateTime.Today.ToString("MM/dd/yyyy");
+		Profile.Data.LastUpdated = DateTime.Today.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture);
 	
 		AvatarManager.Instance.Load(user.image);
 
@@ -268,7 +268,7 @@ public class ProfileManager : MonoBehaviour
 		
 		Profile.Data.PlayerID = user.id;
 		Profile.Data.Region = user.region;
-		Profile.Data.LastUpdated = DateTime.Today.ToString("MM/dd/yyyy");
+		Profile.Data.LastUpdated = DateTime.Today.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture);
 
 		AvatarManager.Instance.Load(user.image);
 	}

@@ -37,7 +37,7 @@ public class RewardedActionDTO
             productType = hash.GetNullableString("productType"),
             productAmount = hash.GetNullableString("productAmount"),
             maxRepeat = hash.GetNullableInt("maxRepeat"),
-            meta = meta.ToDictionary(m => m.Key, m => m.Value.ToString())
+            meta = meta.ToDictionary(m => m.Key, m => m.Value != null ? m.Value.ToString() : null)
         };
     }
 }

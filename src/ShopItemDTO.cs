@@ -36,7 +36,7 @@ public class ShopItemDTO
         return new ShopItemDTO
         {
             id = hash.GetNullableString("id"),
-            resource = hash.GetNullableString("id"),
+            resource = hash.GetNullableString("resource"),
             amount = hash.GetNullableInt("amount"),
             bonusAmount = hash.GetNullableInt("bonusAmount"),
             priceGems = hash.GetNullableInt("priceGems"),
@@ -45,7 +45,7 @@ public class ShopItemDTO
             consumable = hash.GetNullableBool("consumable"),
             title = hash.GetNullableString("title"),
             description = hash.GetNullableString("description"),
-            meta = meta.ToDictionary(m => m.Key, m => m.Value.ToString())
+            meta = meta.ToDictionary(m => m.Key, m => m.Value != null ? m.Value.ToString() : null)
         };
     }
 }

@@ -165,7 +165,7 @@ public class ShopServiceApiProvider : ApiProviderBase
 
     public void GetRewardedActionState(string playerId, string actionId)
     {
-        string uri = string.Format("{0}/shop/rewardedactions?userId={1}&actionId={2}", BaseUri, playerId, actionId);
+        string uri = string.Format("{0}/shop/rewardedactions?userId={1}&actionId={2}", BaseUri, Uri.EscapeDataString(playerId), Uri.EscapeDataString(actionId));
         Get(uri, HandleGetRewardedActionStateSuccess, RewardedActionStateErrorEvent);
     }
 

@@ -30,7 +30,9 @@ public class Sound : MonoBehaviour
 
 	public static void PlayItem (int straightItems)
 	{
-		Instance._Play((SoundName)((int)SoundName.Item1 + straightItems - 1));
+		if (Instance != null) {
+			Instance._Play((SoundName)((int)SoundName.Item1 + straightItems - 1));
+		}
 	}
 
 	void _Play (SoundName sound)

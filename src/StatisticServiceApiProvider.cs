@@ -44,7 +44,7 @@ public class StatisticServiceApiProvider : ApiProviderBase
 
     public void GetLeaderboard(string playerId, string metricId, string region, string range, int topLimit)
     {
-        string uri = string.Format("{0}/statistic/leaderboard?id={1}&top={2}&region={3}&playerId={4}&range={5}", BaseUri, metricId, topLimit, region, playerId, range);
+        string uri = string.Format("{0}/statistic/leaderboard?id={1}&top={2}&region={3}&playerId={4}&range={5}", BaseUri, Uri.EscapeDataString(metricId), topLimit, Uri.EscapeDataString(region), Uri.EscapeDataString(playerId), Uri.EscapeDataString(range));
         Get(uri, HandleGetLeaderboardSuccess, LeaderboardErrorEvent);
     }
 
@@ -90,7 +90,7 @@ public class StatisticServiceApiProvider : ApiProviderBase
     public void RemoveUser(string playerId, string metricId, string region)
     {
         string uri = string.Format("{0}/statistic/leaderboard", BaseUri);
-        uri += "?id=" + metricId + "&playerId=" + playerId;
+        uri += "?id=" + metricId + "&playerId=" + playerId + "&region=" + region;
         Delete(uri, HandleRemoveUserSuccess, RemoveUserErrorEvent);
     }
 

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
-public class UICompass : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler, IPointerDownHandler
+public class UICompass : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler, IPointerDownHandler, IPointerUpHandler
 {
   private const float MaxDegreesPerSecond = 180f;
   /// <summary>
@@ -316,6 +316,12 @@ public class UICompass : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDra
     // The offset is taken on press so dragging keeps the grab point instead of snapping the centre
     // to the finger.
     SetDraggedPosition(eventData, true);
+  }
+
+  public void OnPointerUp(PointerEventData eventData)
+  {
+    // A press released without a drag gets no OnEndDrag, so the threshold is put back here too.
+    EndDrag();
   }
 
   private void EndDrag()

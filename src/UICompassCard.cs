@@ -7,7 +7,7 @@ using UnityEngine.UI;
 /// as the marker nears it. The arrow fades in from 112 units away, and the highlight fades out from
 /// 112 to 250 units.
 /// </summary>
-public class UICompassCard : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler, IPointerDownHandler
+public class UICompassCard : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler, IPointerDownHandler, IPointerUpHandler
 {
     public RectTransform RT;
     public Transform ArrowTM;
@@ -262,6 +262,12 @@ public class UICompassCard : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
         // Record the offset from the grab point, so the marker does not jump its center to the
         // pointer.
         SetDraggedPosition(eventData, true);
+    }
+
+    public void OnPointerUp(PointerEventData eventData)
+    {
+        // A press released without a drag gets no OnEndDrag, so the threshold is put back here too.
+        EndDrag();
     }
 
     private void EndDrag()

@@ -15,6 +15,7 @@ public class UIUpgradeButton : MonoBehaviour
             gameObject.SetActive(false);
             return;
         }
+        gameObject.SetActive(true);
         Setup();
         // The badge is re-evaluated on every coin change. OnDisable drops the subscription.
         Profile.CoinsChangedEvent += CoinsHandler;

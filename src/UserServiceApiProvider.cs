@@ -334,7 +334,7 @@ public class UserServiceApiProvider : ApiProviderBase
         string uri = string.Format("{0}/user/{1}/edit", BaseUri, id);
         CustomRequest request = new CustomRequest()
         {
-            nickname = user.Name,
+            nickname = user.nickname,
             image = user.image,
             level = user.level,
             subscriptionVIP = user.subscriptionVIP,

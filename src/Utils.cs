@@ -101,8 +101,8 @@ public static class Utils
         var m = (totalsecond / 60).ToString();
         var s = (totalsecond % 60).ToString();
         if (s.Length == 1) s = "0" + s;
-        // Milliseconds are padded to three digits; rounding can produce 1000.
-        var milliseconds = Mathf.RoundToInt(1000f * (time - totalsecond));
+        // Milliseconds are padded to three digits; a fraction that rounds to 1000 shows as 999.
+        var milliseconds = Mathf.Min(Mathf.RoundToInt(1000f * (time - totalsecond)), 999);
         var str = milliseconds.ToString();
         if (str.Length == 1) str = "00" + str;
         else if (str.Length == 2) str = "0" + str;

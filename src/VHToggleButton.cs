@@ -17,6 +17,8 @@ public class VHToggleButton : MonoBehaviour
 
 	private SpriteState _NotCheckedSpriteState;
 
+	private bool _Initialized;
+
 	public bool IsChecked
 	{
 		get
@@ -36,12 +38,14 @@ public class VHToggleButton : MonoBehaviour
 		// assigned before Awake.
 		this._NotCheckedSpriteState = this.Button.spriteState;
 		this._NotChecked = this.Button.image.sprite;
+		this._Initialized = true;
 		this.Setup();
 	}
 
 	private void Setup()
 	{
-		if (this.Button != null)
+		// Before Awake the authored look is not saved yet, so the button keeps it until then.
+		if (this.Button != null && this._Initialized)
 		{
 			// Swaps both the resting sprite and the transition sprites, so hover and press match
 			// the state.

@@ -497,7 +497,7 @@ public class WorldController : MonoBehaviour, IPointerUpHandler, IPointerDownHan
 
     bool IsZoom()
     {
-        return _Pointers[0].Used && _Pointers[1].Used;
+        return _Pointers.Length > 1 && _Pointers[0].Used && _Pointers[1].Used;
     }
 
     public void ZoomOut(Vector3 worldPos)

@@ -27,20 +27,25 @@ public static class XML
         return result;
     }
 
-    public static void SaveToFile(string fileName, object obj)
+    public static bool SaveToFile(string fileName, object obj)
     {
         try
         {
             XmlSerializer xmlSerializer = new XmlSerializer(obj.GetType());
-            // Overwrites any existing file, encoded as UTF-8.
-            var writer = new StreamWriter(fileName, false, Encoding.UTF8);
-            xmlSerializer.Serialize(writer, obj);
-            writer.Flush();
-            writer.Close();
+            // Overwrites any existing file, encoded as UTF-8; the file is closed even when
+            // serialization throws.
+            using (var writer = new StreamWriter(fileName, false, Encoding.UTF8))
+            {
+                xmlSerializer.Serialize(writer, obj);
+                writer.Flush();
+                writer.Close();
+            }
+            return true;
         }
         catch (Exception e)
         {
             Debug.LogError(e.ToString());
+            return false;
         }
     }
 

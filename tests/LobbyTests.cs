@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using StubEngine;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 // The lobby's jobs through the player: the map, the level dialog and its boosters, upgrades,
@@ -356,6 +357,10 @@ public class LobbyTests
         player.Execute("call UICooldownButton[1].OnClick");
         Assert.False(compass.Button.interactable);
         Assert.True(GameHogDialog.Instance.Compass.gameObject.activeSelf);
+        int threshold = EventSystem.current.pixelDragThreshold;
+        Vector3 at = GameHogDialog.Instance.Compass.transform.position;
+        player.Execute(FormattableString.Invariant($"tap {at.x:0} {at.y:0}"));
+        Assert.Equal(threshold, EventSystem.current.pixelDragThreshold);
         player.Execute("wait " + (cooldown - 0.5f));
         Assert.False(compass.Button.interactable);
         player.Execute("wait 1");

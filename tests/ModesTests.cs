@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using StubEngine;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 // The other game modes and the challenges through the player, on a played profile: each mode's level
@@ -142,6 +143,18 @@ public class ModesTests
         }
         Assert.Equal(0, GameCardsDialog.Instance.MissclickCount);
         AssertWon(player, 6);
+    }
+
+    [Fact]
+    public void TappingTheCardCompassLeavesTheDragThresholdAsItWas()
+    {
+        var player = Play(6);
+        int threshold = EventSystem.current.pixelDragThreshold;
+        player.Execute("call UICooldownButton[1].OnClick");
+        UICompassCard compass = GameCardsDialog.Instance.Compass;
+        Assert.True(compass.gameObject.activeSelf);
+        Tap(player, compass);
+        Assert.Equal(threshold, EventSystem.current.pixelDragThreshold);
     }
 
     [Fact]

@@ -258,11 +258,12 @@ namespace GameServer
                 board[u.Id] = new LeaderboardEntry { PlayerId = u.Id, Region = b.Region, Score = b.Score, UpdatedAt = DateTimeOffset.UtcNow };
                 return Results.Ok();
             }));
-            app.MapDelete("/statistic/leaderboard", (string id, string playerId) =>
+            app.MapDelete("/statistic/leaderboard", (string id, string playerId, string region) =>
             {
                 Dictionary<string, LeaderboardEntry> board = Board(id);
                 if (board == null) return Error(404, "Metric " + id + " not found");
-                return board.Remove(playerId ?? "") ? Results.Ok() : Error(404, "Player " + playerId + " is not on the " + id + " leaderboard");
+                bool listed = board.TryGetValue(playerId ?? "", out LeaderboardEntry entry) && (string.IsNullOrEmpty(region) || entry.Region == region);
+                return listed && board.Remove(playerId) ? Results.Ok() : Error(404, "Player " + playerId + " is not on the " + id + " leaderboard");
             });
             app.MapDelete("/statistic/leaderboard/all", () =>
             {

@@ -7,9 +7,9 @@ using UnityEngine.Networking;
 
 namespace UnityEngine
 {
-    public class WWW
+    public class WWW : IDisposable
     {
-        readonly byte[] bytes = new byte[0];
+        byte[] bytes = new byte[0];
 
         public WWW(string url)
         {
@@ -37,5 +37,8 @@ namespace UnityEngine
                 return png ? new Texture2D(BinaryPrimitives.ReadInt32BigEndian(bytes.AsSpan(16)), BinaryPrimitives.ReadInt32BigEndian(bytes.AsSpan(20))) : null;
             }
         }
+
+        // Drops the downloaded bytes.
+        public void Dispose() => bytes = new byte[0];
     }
 }

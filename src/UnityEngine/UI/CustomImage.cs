@@ -219,7 +219,7 @@ namespace UnityEngine.UI
                 CreateCollider(i);
             }
             var rect = rectTransform.rect;
-            Vector4 border = overrideSprite.border;
+            Vector4 border = overrideSprite != null ? overrideSprite.border : Vector4.zero;
             border = GetAdjustedBorders(border / pixelsPerUnit, rect);
 
             border.x = rectTransform.pivot.x * rect.width + m_DistanceX - 0.5f * m_Width;
@@ -263,7 +263,7 @@ namespace UnityEngine.UI
         void CreateCollider(int index)
         {
             var colGo = new GameObject("col_" + index, new System.Type[] { typeof(RectTransform), typeof(EmptyGraphics) });
-            colGo.transform.SetParent(rectTransform);
+            colGo.transform.SetParent(rectTransform, false);
 
             var colRect = colGo.GetComponent<RectTransform>();
             colRect.anchorMin = Vector2.up;
