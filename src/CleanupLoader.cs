@@ -97,7 +97,7 @@ public class CleanupLoader : MonoBehaviour
 			yield return null;
 		}
 		GC.Collect();
-		yield return new WaitForSeconds(0.1f);
+		yield return new WaitForSeconds(CleanupLoader.CleanupDelay);
 		CleanupLoader.LoadNextScene(CleanupLoader._SceneName);
 		yield break;
 	}

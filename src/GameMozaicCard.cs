@@ -144,7 +144,7 @@ public class GameMozaicCard : MonoBehaviour, IBeginDragHandler, IDragHandler, IE
         _CancelDrag = true;
         if (_OriginPos != RT.localPosition)
         {
-            MoveTo(0, _OriginPos, 0.4f, false);
+            MoveTo(0, _OriginPos, GameMozaicDialog.CardMoveTime, false);
         }
     }
 

@@ -191,7 +191,7 @@ public static class GameOptions
 	/// <summary>
 	/// Sized 13, so every JourneyResourceName used as an index must be below 13.
 	/// </summary>
-	public static bool[] UsedResources = new bool[13];
+	public static bool[] UsedResources = new bool[(int)JourneyResourceName.Count];
 
 	public static PlayLocationType PlayLocationType;
 
@@ -215,5 +215,5 @@ public static class GameOptions
 
 	public static bool MovePlayerMarker;
 
-	private static bool[] VideoResourceUsed = new bool[13];
+	private static bool[] VideoResourceUsed = new bool[(int)JourneyResourceName.Count];
 }

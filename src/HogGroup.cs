@@ -140,7 +140,7 @@ public class HogGroup : MonoBehaviour
   {
     _GroupType = groupType;
     // Four slots, one per layer type; AddLayer indexes by the enum value and rejects duplicates.
-    _Layers = new GameObject[4];
+    _Layers = new GameObject[(int)PhotoshopHog.LayerType.Count];
     _Difficulty = difficulty;
     _Variant = variant;
     _ID = groupID;
