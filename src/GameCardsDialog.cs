@@ -292,8 +292,7 @@ public class GameCardsDialog: GameDialog
 		}
 		if(CardChagedEvent != null)
 		{
-			var c = GetCard();
-			CardChagedEvent(c);
+			CardChagedEvent(GetCard());
 		}
 	}
 

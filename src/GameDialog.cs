@@ -620,8 +620,7 @@ public class GameDialog : Dialog
         var go = Instantiate(LocationAPI.Instance.ScorePrefab);
         go.transform.SetParent(this.transform);
         go.transform.position = new Vector3(pos.x, pos.y, transform.position.z);
-        var comp = go.GetComponent<ScoreCounterComponent>();
-        comp.Play(score, true, true, false);
+        go.GetComponent<ScoreCounterComponent>().Play(score, true, true, false);
     }
 
     void ClickHandler(JourneyResourceName resourceName)

@@ -33,8 +33,7 @@ public class HermitCurve2D
         float h2 = (-2.0f * t3 + 3.0f * t2);
         float h3 = ( 1.0f * t3 - 1.0f * t2);
 
-        Vector2 value = h0 * V0 + h1 * T0 + h2 * V1 + h3 * T1;
         // The Vector2 widens to a Vector3 with z=0.
-        return value;
+        return h0 * V0 + h1 * T0 + h2 * V1 + h3 * T1;
     }
 }

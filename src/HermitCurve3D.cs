@@ -33,7 +33,6 @@ public class HermitCurve3D
         float h2 = (-2.0f * t3 + 3.0f * t2);
         float h3 = ( 1.0f * t3 - 1.0f * t2);
 
-        Vector3 value = h0 * V0 + h1 * T0 + h2 * V1 + h3 * T1;
-        return value;
+        return h0 * V0 + h1 * T0 + h2 * V1 + h3 * T1;
     }
 }

@@ -149,12 +149,10 @@ public class HogWorld : MonoBehaviour
 		screenPoint.x /= Screen.width;
 		screenPoint.y /= Screen.height;
 
-		var visible = screenPoint.x >= rect.xMin &&
+		return screenPoint.x >= rect.xMin &&
 		screenPoint.x <= rect.xMax &&
 		screenPoint.y >= rect.yMin &&
 		screenPoint.y <= rect.yMax;
-
-		return visible;
 	}
 
 	public string GetItem(Vector2 pos)

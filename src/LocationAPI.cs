@@ -86,9 +86,7 @@ public class LocationAPI : MonoBehaviour
 	{
 		Vector2 sp = new Vector2(screenPos.x / Screen.width, screenPos.y / Screen.height);
 
-		var pos = new Vector2(sp.x * CanvasRect.sizeDelta.x - 0.5f * CanvasRect.sizeDelta.x, sp.y * CanvasRect.sizeDelta.y - 0.5f * CanvasRect.sizeDelta.y);
-
-		return pos;
+		return new Vector2(sp.x * CanvasRect.sizeDelta.x - 0.5f * CanvasRect.sizeDelta.x, sp.y * CanvasRect.sizeDelta.y - 0.5f * CanvasRect.sizeDelta.y);
 	}
 
 	/// <summary>

@@ -200,12 +200,10 @@ public class WorldController : MonoBehaviour, IPointerUpHandler, IPointerDownHan
         }
     }
 
-    public void OnPointerDown(PointerEventData data)
+    public void OnPointerDown(PointerEventData eventData)
     {
         if (!_Initialized)
             return;
-
-        PointerEventData eventData = data;
 
         // Single touch
         if (!HogRules.UseZoom)
@@ -254,12 +252,10 @@ public class WorldController : MonoBehaviour, IPointerUpHandler, IPointerDownHan
         }
     }
 
-    public void OnPointerUp(PointerEventData data)
+    public void OnPointerUp(PointerEventData eventData)
     {
         if (!_Initialized)
             return;
-
-        PointerEventData eventData = data;
 
         // Single touch
         if (!HogRules.UseZoom)
@@ -335,12 +331,10 @@ public class WorldController : MonoBehaviour, IPointerUpHandler, IPointerDownHan
         return _HogWorld.PickItemByPosition(pos) != null;
     }
 
-    public void OnBeginDrag(PointerEventData data)
+    public void OnBeginDrag(PointerEventData eventData)
     {
         if (!_Initialized)
             return;
-
-        PointerEventData eventData = data;
 
         // Single touch
         if (!HogRules.UseZoom)
@@ -364,12 +358,10 @@ public class WorldController : MonoBehaviour, IPointerUpHandler, IPointerDownHan
         Drag(eventData, true);
     }
 
-    public void OnDrag(PointerEventData data)
+    public void OnDrag(PointerEventData eventData)
     {
         if (!_Initialized)
             return;
-
-        PointerEventData eventData = data;
 
         // Single touch
         if (!HogRules.UseZoom)
@@ -390,12 +382,10 @@ public class WorldController : MonoBehaviour, IPointerUpHandler, IPointerDownHan
         Drag(eventData, true);
     }
 
-    public void OnEndDrag(PointerEventData data)
+    public void OnEndDrag(PointerEventData eventData)
     {
         if (!_Initialized)
             return;
-
-        PointerEventData eventData = data;
 
         // Single touch
         if (!HogRules.UseZoom)
