@@ -75,12 +75,12 @@ public class GameAPI : MonoBehaviour
 	{
 		// Set while unparented, so the position acts as a world position. SetParent keeps it and
 		// adjusts local scale to the parent; being the last sibling draws it on top.
-		UIAward component = UnityEngine.Object.Instantiate<GameObject>(this.UIAwardPrefab).GetComponent<UIAward>();
-		component.transform.localPosition = localPosition;
-		component.transform.localScale = Vector3.one;
-		component.transform.SetParent(parentTransform, true);
-		component.transform.SetAsLastSibling();
-		return component;
+		UIAward award = UnityEngine.Object.Instantiate<GameObject>(this.UIAwardPrefab).GetComponent<UIAward>();
+		award.transform.localPosition = localPosition;
+		award.transform.localScale = Vector3.one;
+		award.transform.SetParent(parentTransform, true);
+		award.transform.SetAsLastSibling();
+		return award;
 	}
 
 	public void LoadHog()

@@ -162,8 +162,8 @@ public class GameMozaicDialog : GameDialog
 
     // Shifts the picture left by half the right panel, e.g. a 300 wide panel gives x = -150,
     // centring it in the free area.
-    float startWidth = -0.5f * WideScreenRightPanelRT.sizeDelta.x;
-    Vector3 to = new Vector3(startWidth, _BackSize.x, _BackSize.y);
+    float posX = -0.5f * WideScreenRightPanelRT.sizeDelta.x;
+    Vector3 to = new Vector3(posX, _BackSize.x, _BackSize.y);
 
     iTween.ValueTo(this.gameObject, iTween.Hash("from", from,
                                                 "to", to,
@@ -183,8 +183,8 @@ public class GameMozaicDialog : GameDialog
     CardsPanelRT.gameObject.SetActive(false);
 
     Vector2 delta = Back.Picture.rectTransform.sizeDelta;
-    float width = Back.Picture.transform.localPosition.x;
-    Vector3 from = new Vector3(width, delta.x, delta.y);
+    float posX = Back.Picture.transform.localPosition.x;
+    Vector3 from = new Vector3(posX, delta.x, delta.y);
     Vector3 to = new Vector3(0f, _BackSizeBig.x, _BackSizeBig.y);
 
     iTween.ValueTo(this.gameObject, iTween.Hash("from", from,
@@ -366,21 +366,21 @@ public class GameMozaicDialog : GameDialog
     Vector2 uvSize = new Vector2(cardSize.x / backSize.x, cardSize.y / backSize.y);
 
     // The first cell's centre is the top-left cell, with field coordinates centred on zero.
-    Vector2 prevPos = new Vector2(-0.5f * _MaxSize.x + 0.5f * fieldSize.x, 
+    Vector2 firstPos = new Vector2(-0.5f * _MaxSize.x + 0.5f * fieldSize.x, 
                                   0.5f * _MaxSize.y - 0.5f * fieldSize.y);
 
     if (!Globals.WideScreen)
     {
       // Compensates for the 30 px field offset set in Show, keeping the UV centre aligned with the
       // picture.
-      prevPos.y += FieldPanelRT.anchoredPosition.y;
+      firstPos.y += FieldPanelRT.anchoredPosition.y;
     }
     
     for (int j = 0; j < _SizeY; j++)
     {
       for (int i = 0; i < _SizeX; i++)
       {
-        Vector2 pos = prevPos + new Vector2(fieldSize.x * i, -fieldSize.y * j);
+        Vector2 pos = firstPos + new Vector2(fieldSize.x * i, -fieldSize.y * j);
 
         Cards[index].RT.anchoredPosition = pos;
         Cards[index].RT.sizeDelta = cardSize;

@@ -104,8 +104,8 @@ public class LocationAPI : MonoBehaviour
             TopDialog.Instance.GetElement(TopDialog.ElementName.Coins).SetActive(false);
             TopDialog.Instance.GetElement(TopDialog.ElementName.Gems).SetActive(true);
 
-            GameObject rt = TopDialog.Instance.GetElement(TopDialog.ElementName.Gems);
-            var rectTransform = rt.GetComponent<RectTransform>();
+            GameObject element = TopDialog.Instance.GetElement(TopDialog.ElementName.Gems);
+            var rectTransform = element.GetComponent<RectTransform>();
             // Anchors to the top-left corner with x = 0 so the element sits at the left edge; y is
             // kept.
             rectTransform.anchorMax = rectTransform.anchorMin = new Vector2(0, 1);
@@ -119,8 +119,8 @@ public class LocationAPI : MonoBehaviour
             TopDialog.Instance.GetElement(TopDialog.ElementName.Gems).SetActive(false);
             TopDialog.Instance.GetElement(TopDialog.ElementName.Coins).SetActive(true);
 
-            GameObject rt = TopDialog.Instance.GetElement(TopDialog.ElementName.Coins);
-            var rectTransform = rt.GetComponent<RectTransform>();
+            GameObject element = TopDialog.Instance.GetElement(TopDialog.ElementName.Coins);
+            var rectTransform = element.GetComponent<RectTransform>();
             rectTransform.anchorMax = rectTransform.anchorMin = new Vector2(0, 1);
             var pos = rectTransform.anchoredPosition;
             pos.x = 0;

@@ -206,10 +206,10 @@ public class UIItemControl : MonoBehaviour
                     int index = caption.LastIndexOf(' ');
                     if (index != -1)
                     {
-                        StringBuilder c = new StringBuilder(caption);
-                        c.Remove(index, 1);
-                        c.Insert(index, "\n");
-                        caption = c.ToString();
+                        StringBuilder builder = new StringBuilder(caption);
+                        builder.Remove(index, 1);
+                        builder.Insert(index, "\n");
+                        caption = builder.ToString();
                         Caption.text = caption;
                         Caption.ForceMeshUpdate();
                         bounds = Caption.bounds;

@@ -504,10 +504,10 @@ public class WorldController : MonoBehaviour, IPointerUpHandler, IPointerDownHan
 
         // At max size the vertical clamp range in SetCameraPosition is zero, so y can only be 0.
         worldPos.y = 0.0f;
-        float r = CameraWorld.rect.width;
+        float rectWidth = CameraWorld.rect.width;
         // The horizontal limit is computed for the view at max size, which is where the tween
         // ends.
-        float size = _LocationAspect * _OrthographicSizeMax - r * _AspectRatio * _OrthographicSizeMax;
+        float size = _LocationAspect * _OrthographicSizeMax - rectWidth * _AspectRatio * _OrthographicSizeMax;
         worldPos.x = Mathf.Clamp(worldPos.x, -size, size);
 
         iTween.ValueTo(gameObject, iTween.Hash(
@@ -613,10 +613,10 @@ public class WorldController : MonoBehaviour, IPointerUpHandler, IPointerDownHan
         float r = _ScreenSize.y - CameraWorld.orthographicSize;
         pos.y = Mathf.Clamp(pos.y, -r, r); // Clamp on vertical axis by screen size
 
-        float c = CameraWorld.rect.width;
+        float rectWidth = CameraWorld.rect.width;
         // The horizontal range is the location's half width at max size minus the visible half
         // width scaled by the viewport rect width.
-        float size = _LocationAspect * _OrthographicSizeMax - c * _AspectRatio * CameraWorld.orthographicSize;
+        float size = _LocationAspect * _OrthographicSizeMax - rectWidth * _AspectRatio * CameraWorld.orthographicSize;
         pos.x = Mathf.Clamp(pos.x, -size, size);
 
         Vector2 delta = new Vector2(
