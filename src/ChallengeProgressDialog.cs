@@ -43,14 +43,14 @@ public class ChallengeProgressDialog : Dialog
         }
 
         // ChallengeStage counts from 1 once a stage is done; 0 clamps to the first preview.
-        var challenge = GameOptions.ChallengeStage;
-        if (challenge > 0)
-            challenge--;
+        var stage = GameOptions.ChallengeStage;
+        if (stage > 0)
+            stage--;
 
         // Forces the layout to update so the preview positions are current before the magnifier is
         // placed.
         Canvas.ForceUpdateCanvases();
-        MagnifierAnim.transform.localPosition = LocationPreviews[challenge].transform.localPosition;
+        MagnifierAnim.transform.localPosition = LocationPreviews[stage].transform.localPosition;
 
         BlackDialog.Instance.Show(true, BlackDialogHandler);
     }

@@ -7,14 +7,14 @@ public static class GUIUtils
 	/// </summary>
 	public static int GetLengthOfMessage(string message, Font font, int fontSize)
 	{
-		int num = 0;
+		int length = 0;
 		CharacterInfo info = new CharacterInfo();
 		for (int i = 0; i < message.Length; i++)
 		{
 			font.GetCharacterInfo(message[i], out info, fontSize);
-			num += info.advance;
+			length += info.advance;
 		}
-		return num;
+		return length;
 	}
 
 	/// <summary>
@@ -23,8 +23,8 @@ public static class GUIUtils
 	/// </summary>
 	public static Vector2 ScreenToCanvas(Camera camera, RectTransform canvasRect, Vector2 screenPos)
 	{
-		Vector3 vector = camera.ScreenToViewportPoint(screenPos);
-		Vector2 result = new Vector3(vector.x * canvasRect.sizeDelta.x - 0.5f * canvasRect.sizeDelta.x, vector.y * canvasRect.sizeDelta.y - 0.5f * canvasRect.sizeDelta.y);
+		Vector3 viewport = camera.ScreenToViewportPoint(screenPos);
+		Vector2 result = new Vector3(viewport.x * canvasRect.sizeDelta.x - 0.5f * canvasRect.sizeDelta.x, viewport.y * canvasRect.sizeDelta.y - 0.5f * canvasRect.sizeDelta.y);
 		return result;
 	}
 
@@ -33,8 +33,8 @@ public static class GUIUtils
 	/// </summary>
 	public static Vector2 WorldToCanvas(Camera camera, RectTransform canvasRect, Vector3 worldPosition)
 	{
-		Vector3 vector = camera.WorldToViewportPoint(worldPosition);
-		Vector2 result = new Vector3(vector.x * canvasRect.sizeDelta.x - 0.5f * canvasRect.sizeDelta.x, vector.y * canvasRect.sizeDelta.y - 0.5f * canvasRect.sizeDelta.y);
+		Vector3 viewport = camera.WorldToViewportPoint(worldPosition);
+		Vector2 result = new Vector3(viewport.x * canvasRect.sizeDelta.x - 0.5f * canvasRect.sizeDelta.x, viewport.y * canvasRect.sizeDelta.y - 0.5f * canvasRect.sizeDelta.y);
 		return result;
 	}
 }

@@ -43,8 +43,8 @@ public class LooseDialog : DialogAnimated
         Count.text = Profile.Data.GetResourceAmount(JourneyResourceName.ExtraTime).ToString();
 
         int level = Profile.Data.GetResourceUpgrade(JourneyResourceName.ExtraTime);
-        float f = DataBase.MetagameConfig.GetUpgradeConfig(JourneyResourceName.ExtraTime).GetValue(level);
-        Additional.text = "+" + f.ToString() + " " + Utils.Sec;
+        float extraTime = DataBase.MetagameConfig.GetUpgradeConfig(JourneyResourceName.ExtraTime).GetValue(level);
+        Additional.text = "+" + extraTime.ToString() + " " + Utils.Sec;
     }
 
     public override void Show()

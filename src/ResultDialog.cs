@@ -523,13 +523,13 @@ public class ResultDialog : Dialog
     protected UIAward SpawnAward(Vector3 localPosition)
     {
         var award = Instantiate(UIAwardPrefab);
-        var award2 = award.GetComponent<UIAward>();
-        award2.transform.localPosition = localPosition;
-        award2.transform.localScale = Vector3.one;
+        var uiAward = award.GetComponent<UIAward>();
+        uiAward.transform.localPosition = localPosition;
+        uiAward.transform.localScale = Vector3.one;
         // worldPositionStays keeps the spawn point given by the button's position.
-        award2.transform.SetParent(transform.parent.transform, true);
-        award2.transform.SetAsLastSibling();
+        uiAward.transform.SetParent(transform.parent.transform, true);
+        uiAward.transform.SetAsLastSibling();
 
-        return award2;
+        return uiAward;
     }
 }

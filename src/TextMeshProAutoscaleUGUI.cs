@@ -37,8 +37,8 @@ public class TextMeshProAutoscaleUGUI : MonoBehaviour
 			{
 				// Only ever shrinks. A default width of 300 and text 400 wide give 0.75 of the
 				// default size.
-				float d = this._DefaultTitleWidth / bounds.size.x;
-				this.TextMesh.fontSize = d * this._DefaultFontSize;
+				float scale = this._DefaultTitleWidth / bounds.size.x;
+				this.TextMesh.fontSize = scale * this._DefaultFontSize;
 			}
 		}
 	}

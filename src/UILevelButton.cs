@@ -48,9 +48,9 @@ public class UILevelButton : MonoBehaviour
             return;
         }
         // Labels are 1-based, so index 9 shows "10" at size 32.
-        var str = (_Index + 1).ToString();
-        Caption1.text = Caption2.text = str;
-        Caption1.fontSize = Caption2.fontSize = FontSizes[str.Length - 1];
+        var label = (_Index + 1).ToString();
+        Caption1.text = Caption2.text = label;
+        Caption1.fontSize = Caption2.fontSize = FontSizes[label.Length - 1];
         var data = Profile.Data.Levels[_Index];
         Lock.gameObject.SetActive(!data.Unlocked);
         for (int i = 0; i < Stars.Length; i++)

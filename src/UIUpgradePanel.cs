@@ -65,7 +65,7 @@ public class UIUpgradePanel : MonoBehaviour
         // With 5 upgrades, level 2 gives 2 / 4 = 0.5. The last index fills the bar.
         ProgressImage.fillAmount = (float)currUpgradeIndex / (config.Upgrades.Length - 1);
 
-        string color = string.Empty;
+        string prefix = string.Empty;
         if (config.TimeValue)
         {
             ProgressCaption.text = config.GetValue(currUpgradeIndex) + " " + Utils.Sec;
@@ -73,8 +73,8 @@ public class UIUpgradePanel : MonoBehaviour
         else
         {
             // Non-time values read as multipliers, e.g. "x2".
-            color = "x";
-            ProgressCaption.text = color + config.GetValue(currUpgradeIndex).ToString();
+            prefix = "x";
+            ProgressCaption.text = prefix + config.GetValue(currUpgradeIndex).ToString();
         }
         // The last table index is the maximum, which swaps the buy button for the max marker.
         if (currUpgradeIndex == config.Upgrades.Length - 1)
@@ -85,7 +85,7 @@ public class UIUpgradePanel : MonoBehaviour
         }
         else
         {
-            var tmp = JourneyResourceNameLocalization.GetUpgrade(ResourceName);
+            var upgradeText = JourneyResourceNameLocalization.GetUpgrade(ResourceName);
             if (config.TimeValue)
             {
                 // The caption shows the gain to the next level. 10 to 13 gives "3", and for
@@ -100,13 +100,13 @@ public class UIUpgradePanel : MonoBehaviour
                 {
                     strVal = addValue.ToString("f0");
                 }
-                string color1 = ColorTag + color + strVal + UIOptions.ColorEndTag;
+                string coloredValue = ColorTag + prefix + strVal + UIOptions.ColorEndTag;
                 // The localized upgrade text takes the coloured value as its {0} argument.
-                Caption.text = string.Format(tmp, color1);
+                Caption.text = string.Format(upgradeText, coloredValue);
             }
             else
             {
-                Caption.text = tmp;
+                Caption.text = upgradeText;
             }
             Cost.text = CostTag + config.GetCost(currUpgradeIndex + 1);
 

@@ -183,14 +183,14 @@ public class Wheel : MonoBehaviour
 				_Angle %= 360.0f;
 				_Angle += 360.0f;
 				
-				int n = Mathf.FloorToInt(_Angle / 36) + 1;
-				// Wraps index 10 back to 0 so n stays in 0..9.
-				if (n >= 10)
+				int sector = Mathf.FloorToInt(_Angle / 36) + 1;
+				// Wraps index 10 back to 0 so sector stays in 0..9.
+				if (sector >= 10)
 				{
-					n -= 10;
+					sector -= 10;
 				}
 				
-				RotationEndedEvent(n);
+				RotationEndedEvent(sector);
 			}
 		}
 		
