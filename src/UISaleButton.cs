@@ -38,14 +38,14 @@ public class UISaleButton : MonoBehaviour
             gameObject.SetActive(false);
             return;
         }
-        // Clicks are disabled during the backward animation. Handler deactivates the button at its
+        // Clicks are disabled during the backward animation. BackwardEndedHandler deactivates the button at its
         // end and clears the callback.
         Button.interactable = false;
-        Anim.BackwardEndedEvent = Handler;
+        Anim.BackwardEndedEvent = BackwardEndedHandler;
         Anim.PlayBackward();
     }
 
-    private void Handler()
+    private void BackwardEndedHandler()
     {
         Anim.BackwardEndedEvent = null;
         gameObject.SetActive(false);
