@@ -38,8 +38,7 @@ public class AboutDialog : DialogAnimated
     {
         Caption.text = text;
 
-        var p = Vector2.one - anchor;
-        RT.pivot = p;
+        RT.pivot = Vector2.one - anchor;
 
         var corners = new Vector3[4];
         rt.GetWorldCorners(corners);

@@ -24,8 +24,7 @@ public static class GUIUtils
 	public static Vector2 ScreenToCanvas(Camera camera, RectTransform canvasRect, Vector2 screenPos)
 	{
 		Vector3 viewport = camera.ScreenToViewportPoint(screenPos);
-		Vector2 result = new Vector3(viewport.x * canvasRect.sizeDelta.x - 0.5f * canvasRect.sizeDelta.x, viewport.y * canvasRect.sizeDelta.y - 0.5f * canvasRect.sizeDelta.y);
-		return result;
+		return new Vector3(viewport.x * canvasRect.sizeDelta.x - 0.5f * canvasRect.sizeDelta.x, viewport.y * canvasRect.sizeDelta.y - 0.5f * canvasRect.sizeDelta.y);
 	}
 
 	/// <summary>
@@ -34,7 +33,6 @@ public static class GUIUtils
 	public static Vector2 WorldToCanvas(Camera camera, RectTransform canvasRect, Vector3 worldPosition)
 	{
 		Vector3 viewport = camera.WorldToViewportPoint(worldPosition);
-		Vector2 result = new Vector3(viewport.x * canvasRect.sizeDelta.x - 0.5f * canvasRect.sizeDelta.x, viewport.y * canvasRect.sizeDelta.y - 0.5f * canvasRect.sizeDelta.y);
-		return result;
+		return new Vector3(viewport.x * canvasRect.sizeDelta.x - 0.5f * canvasRect.sizeDelta.x, viewport.y * canvasRect.sizeDelta.y - 0.5f * canvasRect.sizeDelta.y);
 	}
 }

@@ -17,8 +17,7 @@ public class UIBackSprite : MonoBehaviour
 		if (factor > pictureFactor)
 		{
 			Vector3 localScale = SpriteRenderer.transform.localScale;
-			float k = factor / pictureFactor;
-			localScale *= k;
+			localScale *= factor / pictureFactor;
 			localScale.z = 1.0f;
 			SpriteRenderer.transform.localScale = localScale;
 		}
