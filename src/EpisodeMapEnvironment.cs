@@ -15,7 +15,7 @@ public class EpisodeMapEnvironment : MonoBehaviour
         _Time = 0.0f;
         for (int i = 0; i < Anims.Length; ++i)
         {
-            Anims[i].gameObject.gameObject.SetActive(false);
+            Anims[i].gameObject.SetActive(false);
         }
     }
 
