@@ -35,7 +35,7 @@ public class AdminServiceApiProvider : ApiProviderBase
     void HandleGetClientVersionsSuccess(long responseCode,  string responseText)
     {
         // Only status 200 counts as success; any other code is read as an error body.
-        if (responseCode == 200)
+        if (responseCode == ResponseCodes.HTTP200)
         {
             var data = ClientVersionsResponse.FromJson(responseText);
             FireSuccessEvent(data.supportedClientVersions, ClientVersionsReceivedEvent);
