@@ -59,8 +59,8 @@ public class LobbyServiceApiProvider : ApiProviderBase
     {
         if (responseCode == ResponseCodes.HTTP200)
         {
-            NewsEntryDTO user = NewsEntryDTO.FromJson(responseText);
-            FireSuccessEvent(user, NewsRewardClaimedEvent);
+            NewsEntryDTO newsEntry = NewsEntryDTO.FromJson(responseText);
+            FireSuccessEvent(newsEntry, NewsRewardClaimedEvent);
         }
         else
         {

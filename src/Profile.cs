@@ -392,7 +392,7 @@ public class Profile
 
     public static void UpdateLifeTimer(int seconds)
     {
-        bool flag = true;
+        bool fireEvent = true;
 
         int infLife = Data.GetResourceAmount(JourneyResourceName.InfiniteLife);
         if (infLife > 0)
@@ -434,10 +434,10 @@ public class Profile
                     }
                 }
             }
-            else flag = false;
+            else fireEvent = false;
         }
 
-        if (flag && ChangedLivesEvent != null) ChangedLivesEvent();
+        if (fireEvent && ChangedLivesEvent != null) ChangedLivesEvent();
     }
 
     public static void ChangeInfiniteLife(int amount, string contentType, string contentID)

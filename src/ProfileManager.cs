@@ -319,9 +319,9 @@ public class ProfileManager : MonoBehaviour
 			                       UITags.Gem, 
 			                       Profile.Gems);
 
-		string color = "\n" + UIOptions.ColorEndTag + localProgress + UIOptions.ColorRedTag + "\n";
+		string plainLocalProgress = "\n" + UIOptions.ColorEndTag + localProgress + UIOptions.ColorRedTag + "\n";
 
-		string message = Localization.Get(StringName.SavedVersionDescription1) + "\n" + serverProgress + "\n\n" + UIOptions.ColorRedTag + string.Format(Localization.Get(StringName.SavedVersionDescription2), color) + UIOptions.ColorEndTag + "\n\n" + Localization.Get(StringName.LoadGameTitle);
+		string message = Localization.Get(StringName.SavedVersionDescription1) + "\n" + serverProgress + "\n\n" + UIOptions.ColorRedTag + string.Format(Localization.Get(StringName.SavedVersionDescription2), plainLocalProgress) + UIOptions.ColorEndTag + "\n\n" + Localization.Get(StringName.LoadGameTitle);
 
 		MessageBoxDialog.Instance.Show(Localization.Get(StringName.Attention), Localization.Get(StringName.LoadGameButton), message, ShowLoadProfileCallback, false, null, false, 30, false, false, true, Localization.Get(StringName.CancelButton));
 	}
