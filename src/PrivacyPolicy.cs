@@ -21,7 +21,7 @@ public class PrivacyPolicy : MonoBehaviour
     {
         CustomAnalytics.Log("show_policy");
 
-        BlackDialog.Instance.Show(true, Handler1);
+        BlackDialog.Instance.Show(true, FadeFromBlackEndedHandler);
 
         // Format arguments: {0} opens the privacy-policy link, {2} opens the terms link, and {1}
         // and {3} close them.
@@ -36,7 +36,7 @@ public class PrivacyPolicy : MonoBehaviour
                                        Callback, false, null, false, 30);
     }
 
-    void Handler1()
+    void FadeFromBlackEndedHandler()
     {
         BlackDialog.Instance.Hide(true);
     }
@@ -52,10 +52,10 @@ public class PrivacyPolicy : MonoBehaviour
 
         Profile.Data.PrivacyPolicy = true;
         
-        BlackDialog.Instance.Show(false, Handler2);
+        BlackDialog.Instance.Show(false, FadeToBlackEndedHandler);
     }
 
-    void Handler2()
+    void FadeToBlackEndedHandler()
     {
         BlackDialog.Instance.Hide(false);
 

@@ -341,10 +341,10 @@ public class UserServiceApiProvider : ApiProviderBase
             avatarIndex = user.avatarIndex
         };
 
-        Post(uri, request.ToJson(), HandleLevelSuccess, CustomRequestErrorEvent);
+        Post(uri, request.ToJson(), HandleSetCustomFieldsSuccess, CustomRequestErrorEvent);
     }
 
-    private void HandleLevelSuccess(long responseCode, string responseText)
+    private void HandleSetCustomFieldsSuccess(long responseCode, string responseText)
     {
         if (responseCode == ResponseCodes.HTTP200)
         {
