@@ -790,16 +790,16 @@ public class ProfileData
         Rated = false;
         PurchasesString = string.Empty;
 
-        // Fixed at 13 slots; DefaultResourceCountConfigs needs at least 13 entries and the enum no
-        // more than 13 values.
-        JourneyResourceAmount = new List<int>(13);
-        for (int i = 0; i < 13; i++)
+        // One slot per resource (13); DefaultResourceCountConfigs needs at least that many
+        // entries.
+        JourneyResourceAmount = new List<int>((int)JourneyResourceName.Count);
+        for (int i = 0; i < (int)JourneyResourceName.Count; i++)
         {
             JourneyResourceAmount.Add(DataBase.MetagameConfig.DefaultResourceCountConfigs[i].DefaultCount);
         }
 
-        JourneyResourceUpgrade = new List<int>(13);
-        for (int i = 0; i < 13; i++)
+        JourneyResourceUpgrade = new List<int>((int)JourneyResourceName.Count);
+        for (int i = 0; i < (int)JourneyResourceName.Count; i++)
         {
             JourneyResourceUpgrade.Add(0);
         }
