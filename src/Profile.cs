@@ -583,8 +583,7 @@ public class Profile
         if (withTime) Instance._Data.LastTime = Globals.GetGlobalTime();
 
         string json = JsonUtility.ToJson(Profile.Data);
-        string s = Zip.CompressToString(json);
-        return s;
+        return Zip.CompressToString(json);
     }
 
     /// <summary>
@@ -599,15 +598,13 @@ public class Profile
     public static ProfileData GetProfileData(int version, string str)
     {
         string decompressed = Zip.Decompress(str);
-        var data = JsonUtility.FromJson<ProfileData>(decompressed);
-        return data;
+        return JsonUtility.FromJson<ProfileData>(decompressed);
     }
 
     public static string GetCompressedString(ProfileData data)
     {
         string json = JsonUtility.ToJson(data);
-        string s = Zip.CompressToString(json);
-        return s;
+        return Zip.CompressToString(json);
     }
 
     private static ProfileData Load()
