@@ -392,7 +392,7 @@ public class Profile
 
     public static void UpdateLifeTimer(int seconds)
     {
-        bool flag = true;
+        bool fireEvent = true;
 
         int infLife = Data.GetResourceAmount(JourneyResourceName.InfiniteLife);
         if (infLife > 0)
@@ -434,10 +434,10 @@ public class Profile
                     }
                 }
             }
-            else flag = false;
+            else fireEvent = false;
         }
 
-        if (flag && ChangedLivesEvent != null) ChangedLivesEvent();
+        if (fireEvent && ChangedLivesEvent != null) ChangedLivesEvent();
     }
 
     public static void ChangeInfiniteLife(int amount, string contentType, string contentID)
@@ -583,8 +583,7 @@ public class Profile
         if (withTime) Instance._Data.LastTime = Globals.GetGlobalTime();
 
         string json = JsonUtility.ToJson(Profile.Data);
-        string s = Zip.CompressToString(json);
-        return s;
+        return Zip.CompressToString(json);
     }
 
     /// <summary>
@@ -599,15 +598,13 @@ public class Profile
     public static ProfileData GetProfileData(int version, string str)
     {
         string decompressed = Zip.Decompress(str);
-        var data = JsonUtility.FromJson<ProfileData>(decompressed);
-        return data;
+        return JsonUtility.FromJson<ProfileData>(decompressed);
     }
 
     public static string GetCompressedString(ProfileData data)
     {
         string json = JsonUtility.ToJson(data);
-        string s = Zip.CompressToString(json);
-        return s;
+        return Zip.CompressToString(json);
     }
 
     private static ProfileData Load()
@@ -790,16 +787,16 @@ public class ProfileData
         Rated = false;
         PurchasesString = string.Empty;
 
-        // Fixed at 13 slots; DefaultResourceCountConfigs needs at least 13 entries and the enum no
-        // more than 13 values.
-        JourneyResourceAmount = new List<int>(13);
-        for (int i = 0; i < 13; i++)
+        // One slot per resource (13); DefaultResourceCountConfigs needs at least that many
+        // entries.
+        JourneyResourceAmount = new List<int>((int)JourneyResourceName.Count);
+        for (int i = 0; i < (int)JourneyResourceName.Count; i++)
         {
             JourneyResourceAmount.Add(DataBase.MetagameConfig.DefaultResourceCountConfigs[i].DefaultCount);
         }
 
-        JourneyResourceUpgrade = new List<int>(13);
-        for (int i = 0; i < 13; i++)
+        JourneyResourceUpgrade = new List<int>((int)JourneyResourceName.Count);
+        for (int i = 0; i < (int)JourneyResourceName.Count; i++)
         {
             JourneyResourceUpgrade.Add(0);
         }
