@@ -318,7 +318,7 @@ public class AnalyticsManager : MonoBehaviour
         {
             FacebookManager.Instance.LogAppEvent("fb_mobile_purchase", productConfig.Price, parameters);
             Analytics.Transaction(productConfig.ID, Convert.ToDecimal(productConfig.Price), productConfig.IsoCurrencyCode);
-            AnalyticsEvent.IAPTransaction("store", (float)productConfig.Price, productConfig.ID, null, null, null, parameters);
+            AnalyticsEvent.IAPTransaction("store", productConfig.Price, productConfig.ID, null, null, null, parameters);
         }
         else
         {

@@ -144,7 +144,7 @@ public class GameMozaicDialog : GameDialog
   public override void Play()
   {
     SetupSlice();
-    FieldAnim.ForwardEndedEvent = ForwardEndedHandler2;
+    FieldAnim.ForwardEndedEvent = FieldForwardEndedHandler;
     FieldAnim.PlayForward(0f);
   }
 
@@ -227,7 +227,7 @@ public class GameMozaicDialog : GameDialog
     }
   }
 
-  private void ForwardEndedHandler2()
+  private void FieldForwardEndedHandler()
   {
     // Cleared first so a later forward play of FieldAnim does not start a second shuffle.
     FieldAnim.ForwardEndedEvent = null;

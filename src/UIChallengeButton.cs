@@ -77,7 +77,7 @@ public class UIChallengeButton : MonoBehaviour
 				StarPanel.SetActive(false);
 				Arrow.SetActive(false);
 				// GiveReward starts the safe-opening sequence, with input blocked until
-				// ForwardEndedHandler2.
+				// SafeOpeningEndedHandler.
 				Button.interactable = false;
 				UIManager.Instance.Block(false);
 				StartCoroutine(OpenSafe());
@@ -195,11 +195,11 @@ public class UIChallengeButton : MonoBehaviour
 		}
 		
 		Anim.SetAnimation("safe_opening");
-		Anim.ForwardEndedEvent = ForwardEndedHandler2;
+		Anim.ForwardEndedEvent = SafeOpeningEndedHandler;
 		Anim.PlayForward();
 	}
 
-	private void ForwardEndedHandler2()
+	private void SafeOpeningEndedHandler()
 	{
 		Anim.ForwardEndedEvent = null;
 		UIManager.Instance.Unblock();
