@@ -38,8 +38,8 @@ public class UISaleButton : MonoBehaviour
             gameObject.SetActive(false);
             return;
         }
-        // Clicks are disabled during the backward animation. BackwardEndedHandler deactivates the button at its
-        // end and clears the callback.
+        // Clicks are disabled during the backward animation. BackwardEndedHandler deactivates the
+        // button at its end and clears the callback.
         Button.interactable = false;
         Anim.BackwardEndedEvent = BackwardEndedHandler;
         Anim.PlayBackward();
