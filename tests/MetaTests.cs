@@ -62,7 +62,8 @@ public class MetaTests : IClassFixture<WebServicesTests.Server>, IDisposable
         int landed = -1;
         FortuneDialog.Instance.Wheel.RotationEndedEvent += n => landed = n;
         player.Execute("call FortuneDialog.OnRotate");
-        player.Execute("wait 12");
+        // The slowest spin lasts 420 / 1000 + 420 / 35 = 12.42 s.
+        player.Execute("wait 13");
         return (landed, FortuneDialog.Instance.Wheel.Rotors[0].localEulerAngles.z);
     }
 
