@@ -30,9 +30,7 @@ public class Sound : MonoBehaviour
 
 	public static void PlayItem (int straightItems)
 	{
-		if (Instance != null) {
-			Instance._Play((SoundName)((int)SoundName.Item1 + straightItems - 1));
-		}
+		Play((SoundName)((int)SoundName.Item1 + straightItems - 1));
 	}
 
 	void _Play (SoundName sound)
