@@ -67,6 +67,13 @@ public class PauseDialog : Dialog
 
     public override void Hide()
     {
+        // Closed while still opening: the backward play replaces the forward one, whose end never
+        // comes, so its block is released here.
+        if (Anim.ForwardEndedEvent != null)
+        {
+            ForwardEndedHandler();
+        }
+
         // Hide runs base.Hide only after the close animation, so ClosedEvent fires after the
         // dialog is fully gone.
         Anim.BackwardEndedEvent += BackwardEndedHandler;

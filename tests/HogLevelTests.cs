@@ -146,6 +146,19 @@ public class HogLevelTests
     }
 
     [Fact]
+    public void TheBackKeyWhileThePauseDialogOpensLeavesTheLevelTakingTaps()
+    {
+        var player = Play();
+        player.Execute("tap 1220 680");
+        player.Execute("key Escape");
+        player.Execute("wait 2");
+        Assert.False(PauseDialog.Instance.IsVisible);
+        player.Execute("tap 1220 680");
+        player.Execute("wait 1");
+        Assert.True(PauseDialog.Instance.IsVisible);
+    }
+
+    [Fact]
     public void BoostersAreSpentAndWidenTheBonusRules()
     {
         Lobby();
